@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class SFAudioController : MonoBehaviour
+{
+    AudioSource AudioPlayer;
+
+    void Awake()
+    {
+        AudioPlayer = GetComponent<AudioSource>();
+    }
+
+    void Start()
+    {
+
+    }
+
+    public void PlayAudio(AudioClip Clip, float Volume)
+    {
+        AudioPlayer.clip = Clip;
+        AudioPlayer.Play();
+
+        // The string must match DestryAudio by name. The object destroys itself once the clip's
+        // length in seconds has passed.
+        Invoke("DestryAudio", Clip.length);
+    }
+
+    void DestryAudio()
+    {
+        Destroy(gameObject);
+    }
+}
