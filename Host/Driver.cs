@@ -1,0 +1,112 @@
+// Runs the engine's frames and the typed commands: what a user does with pointer and keys.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Driver
+    {
+        public const float FrameTime = 1f / 30f;
+
+        /// <summary>Frames run in real time by the host; tests step them without waiting.</summary>
+        public static bool RealTime;
+
+        public static void Frame(KeyCode key = KeyCode.None, bool shift = false)
+        {
+            Engine.Frame(FrameTime, key == KeyCode.None ? null : new[] { key }, shift ? new[] { KeyCode.LeftShift } : null);
+            if (RealTime) Thread.Sleep((int)(FrameTime * 1000));
+        }
+
+        public static void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds && !Application.quitRequested; t += FrameTime) Frame();
+        }
+
+        /// <summary>An object by its path from its scene root, the first part naming the root.</summary>
+        public static GameObject Find(string path)
+        {
+            var parts = path.Split(new[] { '/' }, 2);
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects().Where(r => r.name == parts[0]))
+            {
+                if (parts.Length == 1) return root;
+                var found = root.transform.Find(parts[1]);
+                if (found != null) return found.gameObject;
+            }
+            throw new ArgumentException("no object at " + path);
+        }
+
+        public static void Click(string path) => EventSystem.Click(Find(path));
+
+        /// <summary>Focuses the field as a click does, then types the text into it.</summary>
+        public static void Type(string path, string text)
+        {
+            var go = Find(path);
+            EventSystem.Click(go);
+            Frame();
+            go.GetComponent<InputField>().Type(text);
+        }
+
+        /// <summary>A key pressed for one frame; Return first ends the edit of a focused field.</summary>
+        public static void Key(KeyCode key, bool shift = false)
+        {
+            var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            if (key == KeyCode.Return && selected) selected.GetComponent<InputField>()?.DeactivateInputField();
+            Frame(key, shift);
+        }
+
+        /// <summary>The texts and pictures on screen, by path.</summary>
+        public static string Show()
+        {
+            var lines = new List<string>();
+            void Walk(Transform t, string path)
+            {
+                var go = t.gameObject;
+                if (!go.activeInHierarchy) return;
+                var text = go.GetComponent<Text>();
+                var image = go.GetComponent<Image>();
+                var toggle = go.GetComponent<Toggle>();
+                var slider = go.GetComponent<Slider>();
+                if (text != null && text.enabled) lines.Add($"{path}: \"{text.text}\"");
+                if (image != null && image.enabled && image.sprite != null) lines.Add($"{path} [{image.sprite.name}]");
+                if (toggle != null) lines.Add($"{path} ({(toggle.isOn ? "on" : "off")})");
+                if (slider != null) lines.Add($"{path} = {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}");
+                foreach (Transform child in t) Walk(child, path + "/" + child.gameObject.name);
+            }
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Walk(root.transform, root.name);
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Runs one typed command; false for an unknown one.</summary>
+        public static bool Run(string line)
+        {
+            var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string Arg(int i) => words.Length > i ? words[i] : "";
+            float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+            switch (words[0])
+            {
+                case "type": Type(Arg(1), Arg(2)); break;
+                case "click": Click(Arg(1)); break;
+                case "rclick": EventSystem.Click(Find(Arg(1)), PointerEventData.InputButton.Right); break;
+                case "scroll": EventSystem.Scroll(Find(Arg(1)), Number(Arg(2))); break;
+                case "hover": EventSystem.Enter(Find(Arg(1))); break;
+                case "leave": EventSystem.Exit(Find(Arg(1))); break;
+                case "select": Find(Arg(1)).GetComponent<Dropdown>().value = int.Parse(Arg(2)); break;
+                case "slide": Find(Arg(1)).GetComponent<Slider>().value = Number(Arg(2)); break;
+                case "key": Key(Enum.Parse<KeyCode>(Arg(1), true), Arg(2) == "shift"); break;
+                case "wait": Wait(Number(Arg(1))); break;
+                case "show": Console.WriteLine(Show()); break;
+                case "quit": Application.Quit(); break;
+                default: return false;
+            }
+            return true;
+        }
+    }
+}
