@@ -59,8 +59,8 @@ public class MissonDownloadController : MonoBehaviour
 
     /// <summary>
     /// Returns true when the file must be fetched. An empty name, or a path that resolves outside
-    /// the mission directory, is never fetched. A file is fetched if there is no ".aes" file or no
-    /// version file, or if the stored version is below NewVersion. Example: stored 3 and new 3
+    /// the mission directory, is never fetched. A file is fetched if it is not stored (an .mp4 as
+    /// its ".aes" file) or has no version file, or if the stored version is below NewVersion. Example: stored 3 and new 3
     /// gives false; stored 3 and new 4 gives true.
     /// </summary>
     public bool IsDownloadTarget( string MissionName, string FileName, int NewVersion)
@@ -75,8 +75,9 @@ public class MissonDownloadController : MonoBehaviour
             return false;
         }
         
-        // This checks for the ".aes" name because a downloaded .mp4 is kept only in that form.
-        if( System.IO.File.Exists( GetMissionDirectory() + "/" + MissionName + "/" + FileName + ".aes") == false)
+        // A downloaded .mp4 is kept only as its ".aes" copy; any other file is kept as it is.
+        string StoredName = Path.GetExtension( FileName) == ".mp4" ? FileName + ".aes" : FileName;
+        if( System.IO.File.Exists( GetMissionDirectory() + "/" + MissionName + "/" + StoredName) == false)
         {
             return true;
         } 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -29,7 +30,7 @@ namespace Program.Tests
         protected EngineTest()
         {
             Engine.Reset();
-            UnityEngine.Debug.Enabled = false;
+            UnityEngine.Debug.Enabled = Environment.GetEnvironmentVariable("TEST_LOG") != null;
             Copy(Path.Combine(Root, "Assets", "Resources"), Path.Combine(DataPath, "Resources"));
             Copy(Path.Combine(Root, "Assets", "StreamingAssets"), Path.Combine(DataPath, "StreamingAssets"));
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
@@ -46,7 +47,7 @@ namespace Program.Tests
             foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
                 Directory.CreateDirectory(dir.Replace(from, to));
             Directory.CreateDirectory(to);
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Where(f => !f.Contains("MissionVideos")))
                 File.Copy(file, file.Replace(from, to));
         }
 
@@ -73,8 +74,22 @@ namespace Program.Tests
             }
         }
 
+        protected Server.WebServer Web;
+
+        /// <summary>The web server replacement on loopback, from its own data or a changed copy.</summary>
+        protected void StartWeb(string dataDir = null)
+        {
+            Web?.Stop();
+            Web = new Server.WebServer(dataDir ?? AppContext.BaseDirectory, 8719).Start();
+        }
+
+        protected static string Text(string path) => Driver.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+        protected static int SceneIndex => SceneManager.GetActiveScene().buildIndex;
+
         public void Dispose()
         {
+            Web?.Stop();
             Engine.Reset();
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
             try { Directory.Delete(DataPath, true); } catch (IOException) { }

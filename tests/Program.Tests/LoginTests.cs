@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using Host;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class LoginTests : EngineTest
+    {
+        const string Login = "Canvas/Progress/Login/";
+
+        string AccountFile => Path.Combine(DataPath, "AccountData.bin");
+        string Missions => Path.Combine(DataPath, "StreamingAssets", "MissionVideos");
+
+        void LogIn(string id, string password)
+        {
+            Driver.Type(Login + "ID", id);
+            Driver.Type(Login + "Password", password);
+            Driver.Click(Login + "LoginButton");
+        }
+
+        static JsonNode ServerAccount(string id) =>
+            JsonNode.Parse(new HttpClient().PostAsync("http://127.0.0.1:8719/account",
+                new FormUrlEncodedContent(new[] { KeyValuePair.Create("id", id), KeyValuePair.Create("password", "1234") })).Result
+                .Content.ReadAsStringAsync().Result)["data"];
+
+        [Fact]
+        public void LogInSavesTheAccountSendsTheMacAndLoadsTheMainScene()
+        {
+            StartWeb();
+            StartTeacher();
+            LogIn("teacher", "1234");
+            Until(() => Driver.Find("Canvas/Flash").activeSelf);
+            Until(() => SceneIndex == 1);
+
+            FuncLib.LoadAccount(out var saved);
+            Assert.Equal(("teacher", "1234"), (saved.ID, saved.Password));
+            Assert.Contains(FuncLib.GetMacAddress(), ((string)ServerAccount("teacher")["mac_address"]).Split('\n'));
+        }
+
+        [Fact]
+        public void WrongPasswordOrEmptyFieldsShowTheFailureAndASecondTryWorks()
+        {
+            StartWeb();
+            StartTeacher();
+            Driver.Click(Login + "LoginButton");
+            Until(() => Text("Canvas/Subtitle") != "");
+            Assert.Equal(Singleton<BuildManager>.Instance.lang.FaildAccount, Text("Canvas/Subtitle"));
+
+            // The subtitle pulses once for each failed try.
+            float Scale() => Driver.Find("Canvas/Subtitle").transform.localScale.x;
+            Until(() => Scale() == 1f);
+            LogIn("teacher", "wrong");
+            Until(() => Scale() > 1f);
+            Until(() => Scale() == 1f);
+            Assert.False(File.Exists(AccountFile));
+
+            Driver.Find(Login + "Password").GetComponent<UnityEngine.UI.InputField>().text = "";
+            Driver.Type(Login + "Password", "1234");
+            Driver.Key(KeyCode.Return);
+            Until(() => SceneIndex == 1);
+        }
+
+        [Fact]
+        public void AFullDeviceListRefusesThisMachine()
+        {
+            StartWeb();
+            StartTeacher();
+            LogIn("full", "1234");
+            Until(() => Text("Canvas/Subtitle") != "");
+            Frames(40);
+
+            Assert.Equal(Singleton<BuildManager>.Instance.lang.FaildMac, Text("Canvas/Subtitle"));
+            Assert.False(File.Exists(AccountFile));
+            Assert.False(Directory.Exists(Missions));
+            Assert.Equal(0, SceneIndex);
+        }
+
+        [Fact]
+        public void MissionFilesAreDownloadedOnceAndAgainWhenTheirVersionRises()
+        {
+            StartWeb();
+            StartTeacher();
+            LogIn("teacher", "1234");
+            Until(() => Text("Canvas/Subtitle").Contains("/22)"));
+            Until(() => SceneIndex == 1);
+
+            var files = Directory.GetFiles(Missions, "*", SearchOption.AllDirectories).Select(Path.GetFileName).ToList();
+            Assert.Equal(44, files.Count);
+            Assert.DoesNotContain("intro.mp4", files);
+            Assert.Contains("intro.mp4.aes", files);
+            Assert.Contains("intro_sub.srt", files);
+            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.txt")));
+            var written = File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes"));
+
+            // A raised version on the server: only that file is fetched again.
+            string changed = Path.Combine(DataPath, "server");
+            Directory.CreateDirectory(changed);
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.json")) File.Copy(file, Path.Combine(changed, Path.GetFileName(file)));
+            Directory.CreateSymbolicLink(Path.Combine(changed, "files"), Path.Combine(AppContext.BaseDirectory, "files"));
+            var seed = Path.Combine(changed, "accounts.json");
+            File.WriteAllText(seed, File.ReadAllText(seed).Replace("\"ani_version\": \"1\"", "\"ani_version\": \"2\""));
+            StartWeb(changed);
+
+            SceneManagerStart();
+            Until(() => SceneIndex == 1);
+            Assert.Equal("2", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.txt")));
+            Assert.True(File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")) > written);
+            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "intro.txt")));
+        }
+
+        /// <summary>The next start: the saved account logs in by itself.</summary>
+        void SceneManagerStart()
+        {
+            Engine.Reset();
+            NewStart();
+            StartTeacher();
+        }
+
+        [Fact]
+        public void TheNextStartLogsInWithTheSavedAccount()
+        {
+            StartWeb();
+            FuncLib.SaveAccount(new AccountSaveData { ID = "teacher", Password = "1234" });
+            StartTeacher();
+            Until(() => SceneIndex == 1);
+            Assert.Equal("teacher", Singleton<NetworkManager>.Instance.UserID);
+        }
+
+        [Fact]
+        public void TabAndShiftTabMoveTheFocus()
+        {
+            StartTeacher();
+            Driver.Click(Login + "ID");
+            GameObject Selected() => EventSystem.current.currentSelectedGameObject;
+
+            Driver.Key(KeyCode.Tab);
+            Assert.Equal("Password", Selected().name);
+            Assert.True(Selected().GetComponent<UnityEngine.UI.InputField>().isFocused);
+            Driver.Key(KeyCode.Tab);
+            Assert.Equal("LoginButton", Selected().name);
+            Driver.Key(KeyCode.Tab, shift: true);
+            Assert.Equal("Password", Selected().name);
+        }
+    }
+}
