@@ -32,7 +32,7 @@ namespace Host
         /// <summary>An object by its path from its scene root, the first part naming the root.</summary>
         public static GameObject Find(string path)
         {
-            var parts = path.Split(new[] { '/' }, 2);
+            var parts = path.TrimEnd('/').Split(new[] { '/' }, 2);
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects().Where(r => r.name == parts[0]))
             {
                 if (parts.Length == 1) return root;
@@ -42,7 +42,11 @@ namespace Host
             throw new ArgumentException("no object at " + path);
         }
 
-        public static void Click(string path) => EventSystem.Click(Find(path));
+        public static void Click(string path)
+        {
+            EventSystem.Click(Find(path));
+            Frame();
+        }
 
         /// <summary>Focuses the field as a click does, then types the text into it.</summary>
         public static void Type(string path, string text)
@@ -51,6 +55,7 @@ namespace Host
             EventSystem.Click(go);
             Frame();
             go.GetComponent<InputField>().Type(text);
+            Frame();
         }
 
         /// <summary>A key pressed for one frame; Return first ends the edit of a focused field.</summary>
@@ -92,20 +97,21 @@ namespace Host
             float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
             switch (words[0])
             {
-                case "type": Type(Arg(1), Arg(2)); break;
-                case "click": Click(Arg(1)); break;
+                case "type": Type(Arg(1), Arg(2)); return true;
+                case "click": Click(Arg(1)); return true;
                 case "rclick": EventSystem.Click(Find(Arg(1)), PointerEventData.InputButton.Right); break;
                 case "scroll": EventSystem.Scroll(Find(Arg(1)), Number(Arg(2))); break;
                 case "hover": EventSystem.Enter(Find(Arg(1))); break;
                 case "leave": EventSystem.Exit(Find(Arg(1))); break;
                 case "select": Find(Arg(1)).GetComponent<Dropdown>().value = int.Parse(Arg(2)); break;
                 case "slide": Find(Arg(1)).GetComponent<Slider>().value = Number(Arg(2)); break;
-                case "key": Key(Enum.Parse<KeyCode>(Arg(1), true), Arg(2) == "shift"); break;
-                case "wait": Wait(Number(Arg(1))); break;
-                case "show": Console.WriteLine(Show()); break;
-                case "quit": Application.Quit(); break;
+                case "key": Key(Enum.Parse<KeyCode>(Arg(1), true), Arg(2) == "shift"); return true;
+                case "wait": Wait(Number(Arg(1))); return true;
+                case "show": Console.WriteLine(Show()); return true;
+                case "quit": Application.Quit(); return true;
                 default: return false;
             }
+            Frame();
             return true;
         }
     }

@@ -1,4 +1,5 @@
 // The teacher program's scenes and prefabs, built in code: Title (0) and Main (1).
+using System.Linq;
 using RenderHeads.Media.AVProVideo.Demos;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,7 +14,7 @@ namespace Host
         {
             Prefabs.Register();
             SceneManager.Register("Title", BuildTitle);
-            SceneManager.Register("Main", () => { });
+            SceneManager.Register("Main", BuildMain);
         }
 
         static void BuildTitle()
@@ -44,6 +45,88 @@ namespace Host
                 .Set("FlashImage", flash)
                 .Set("system", system);
             Button("LoginButton", login, root, "OnClickLogin", "로그인");
+        }
+    
+
+        static void BuildMain()
+        {
+            var system = EventSystem();
+            Obj("InputManager").AddComponent<InputManager>();
+            Obj("TeamDataController").AddComponent<TeamDataController>();
+            Obj("MissionController").AddComponent<MissionController>();
+            var photon = Obj("Photon");
+            photon.AddComponent<PhotonController>();
+            photon.AddComponent<PhotonListener>();
+
+            var canvas = Obj("Canvas");
+            var menus = Obj("Menus", canvas);
+            var controller = menus.AddComponent<UIMenuController>();
+            var profile = Profile(menus, system);
+            var select = SelectContents(menus);
+            var contents = Obj("Contents", menus);
+            controller.Set("MenuUIs", new[] { profile, select, contents, Obj("EditTeam", menus) });
+            var flash = Picture("Flash", canvas);
+            canvas.AddComponent<MainUiRoot>().Set("MenuController", controller).Set("FlashImage", flash);
+            Obj("PopupRoot");
+        }
+
+        static GameObject Profile(GameObject menus, UnityEngine.EventSystems.EventSystem system)
+        {
+            var go = Obj("Profile", menus);
+            var menu = go.AddComponent<UIMenu_RegistProfile>();
+            var top = Obj("Top", go);
+            Label("Text", Obj("PrifileTitle", top));
+            Button("NextButton", top, menu, "OnClickNextButton");
+            var inputs = Obj("ProfileInputs", go);
+            Label("Title", Obj("Info", inputs));
+            InputField Input(string name) { var f = Field(name, inputs); Label("Label", f.gameObject); return f; }
+            var institution = Input("Institution");
+            var className = Input("Class");
+            var people = Input("People");
+            var teams = Obj("Teams", go);
+            menu.Set("KidGardenName", institution).Set("ClassName", className).Set("PeopleCount", people)
+                .Set("TypeTexts", new[] { institution, className, people }.Select(f => f.transform.Find("Label").GetComponent<Text>())
+                    .Append(Label("Required", inputs)).ToArray())
+                .Set("Teams", Enumerable.Range(1, 8).Select(i => Prefabs.TeamSlot("Team" + i, teams)).ToArray())
+                .Set("system", system);
+            return go;
+        }
+
+        static GameObject SelectContents(GameObject menus)
+        {
+            var go = Obj("SelectContents", menus);
+            var menu = go.AddComponent<UIMenu_SelectContents>();
+            var top = Obj("Top", go);
+            Button("QuitButton", top, menu, "OnClickCloseAppalition");
+            var left = Obj("LeftButtons", top);
+            Button("Logout", left, menu, "OnClickLogout");
+            Button("Help", left, menu, "OnClickHelpButton");
+            Button("EditTeam", left, menu, "OnClickEditTeamButton");
+            var contents = Obj("Contents", go);
+            Label("Text", Obj("PrifileTitle", contents));
+            var account = Obj("AccountInfos", contents);
+            Label("Text", account);
+            var month = Obj("SelectMonth", contents);
+            Label("Text", month);
+            var dropdown = Obj("Dropdown", Obj("Dropbox", month)).AddComponent<Dropdown>();
+            dropdown.onValueChanged.AddPersistentListener(menu, "OnSelectMonth");
+            var mission = Obj("SelectMission", contents);
+            Label("Text", mission);
+
+            var element = Engine.Prefab(() =>
+            {
+                var e = Obj("Mission");
+                var m = e.AddComponent<MissionElement>().Set("MissionText", Label("Text", e));
+                e.AddComponent<Button>().onClick.AddPersistentListener(m, "OnClickMissionButton");
+                return e;
+            });
+            menu.Set("Teams", new ProfileTeamElement[0])
+                .Set("CurriculumText", Label("Curriculum", account))
+                .Set("AccountMissionInfo", Label("MissionCount", account))
+                .Set("MissionListRoot", Obj("List", mission))
+                .Set("MissionListElement", element)
+                .Set("MonthDropDown", dropdown);
+            return go;
         }
     }
 }

@@ -167,7 +167,7 @@ public class MissonDownloadController : MonoBehaviour
             }
         }
 
-        return bState;
+        return true;
     }
 
     //=============================

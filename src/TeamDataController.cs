@@ -15,9 +15,10 @@ public class TeamDataController : MonoBehaviour
     void Awake()
     {
         TeamDataObject _tempTeamDataObject = (TeamDataObject)Resources.Load<TeamDataObject>("Datas/TeamData_Default");
-        // MemberwiseClone copies shallowly, so LogoImages and the TeamInfos array inside
-        // _teamsInfo stay shared with the loaded asset.
+        // MemberwiseClone copies shallowly, so the TeamInfos array is copied as well: edits must
+        // not reach the loaded asset, the defaults of the next account. LogoImages stays shared.
         _teamDataObject = _tempTeamDataObject.Clone();
+        _teamDataObject._teamsInfo.TeamInfos = (TeamDataObject.TeamInfo[])_teamDataObject._teamsInfo.TeamInfos.Clone();
         // The ID is set before the lookup so that, for a new account, the defaults are saved under
         // this user.
         _teamDataObject._teamsInfo.AccountID = Singleton<NetworkManager>.Instance.UserID;

@@ -1,5 +1,5 @@
 // Replacement for the program's web server (HTTP, form posts, JSON replies in the shapes of
-// src/NetworkTables). Accounts are seeded from accounts.json beside it; profiles, MAC addresses and
+// src/NetworkTables). Accounts and their curriculum are seeded from accounts.json beside it; profiles, MAC addresses and
 // play logs are kept in memory. Binds 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace Server
     {
         readonly HttpListener listener = new HttpListener();
         readonly string dataDir, baseUrl;
-        readonly JsonArray accounts;
+        readonly JsonArray accounts, curriculums;
         readonly Dictionary<int, JsonObject> profiles = new Dictionary<int, JsonObject>();
         readonly Dictionary<int, Dictionary<string, string>> logs = new Dictionary<int, Dictionary<string, string>>();
 
@@ -24,7 +24,9 @@ namespace Server
         {
             this.dataDir = dataDir;
             baseUrl = $"http://127.0.0.1:{port}";
-            accounts = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "accounts.json")))["accounts"].AsArray();
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "accounts.json")));
+            accounts = seed["accounts"].AsArray();
+            curriculums = seed["curriculum_list"].AsArray();
             listener.Prefixes.Add(baseUrl + "/");
         }
 
@@ -152,8 +154,8 @@ namespace Server
         /// <summary>The account reply: MAC addresses joined by "\n", each file name made a URL on this server.</summary>
         JsonObject UserInfo(JsonObject account)
         {
-            var curriculums = account["curriculum_list"].DeepClone().AsArray();
-            foreach (var mission in curriculums.SelectMany(c => c["missions"].AsArray()).SelectMany(m => m.AsArray()).Select(m => m.AsObject()))
+            var list = curriculums.DeepClone().AsArray();
+            foreach (var mission in list.SelectMany(c => c["missions"].AsArray()).SelectMany(m => m.AsArray()).Select(m => m.AsObject()))
                 foreach (var key in mission.Select(kv => kv.Key).Where(k => k.EndsWith("_file")).ToList())
                 {
                     string file = (string)mission[key];
@@ -165,7 +167,7 @@ namespace Server
                 ["user_uid"] = (int)account["user_uid"],
                 ["mac_address_cnt"] = (int)account["mac_address_cnt"],
                 ["mac_address"] = string.Join("\n", account["mac_address"].AsArray().Select(m => (string)m)),
-                ["curriculum_list"] = curriculums,
+                ["curriculum_list"] = list,
             };
         }
     }

@@ -132,7 +132,10 @@ namespace UnityEngine.UI
             if (interactable && eventData.button == PointerEventData.InputButton.Left) ActivateInputField();
         }
 
-        public void ActivateInputField() => isFocused = true;
+        bool selectAll;
+
+        /// <summary>Focus selects all the text, so that typing replaces it.</summary>
+        public void ActivateInputField() => isFocused = selectAll = true;
 
         public void DeactivateInputField()
         {
@@ -146,8 +149,10 @@ namespace UnityEngine.UI
         {
             foreach (char c in typed)
             {
-                char added = onValidateInput != null ? onValidateInput(m_Text, m_Text.Length, c) : c;
-                if (added != '\0') text = m_Text + added;
+                string current = selectAll ? "" : m_Text;
+                selectAll = false;
+                char added = onValidateInput != null ? onValidateInput(current, current.Length, c) : c;
+                if (added != '\0') text = current + added;
             }
         }
     }

@@ -44,7 +44,7 @@ namespace Program.Tests
         static void Copy(string from, string to)
         {
             if (!Directory.Exists(from)) return;
-            foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+            foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories).Where(d => !d.Contains("MissionVideos")))
                 Directory.CreateDirectory(dir.Replace(from, to));
             Directory.CreateDirectory(to);
             foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Where(f => !f.Contains("MissionVideos")))
@@ -82,6 +82,35 @@ namespace Program.Tests
             Web?.Stop();
             Web = new Server.WebServer(dataDir ?? AppContext.BaseDirectory, 8719).Start();
         }
+
+        protected static void LogIn(string id, string password = "1234")
+        {
+            Driver.Type("Canvas/Progress/Login/ID", id);
+            Driver.Type("Canvas/Progress/Login/Password", password);
+            Driver.Click("Canvas/Progress/Login/LoginButton");
+        }
+
+        /// <summary>Logs in and waits for the main screen's first menu.</summary>
+        protected static void LogInToMain(string id = "teacher")
+        {
+            if (SceneIndex != 0) { NewStart(); StartTeacher(); }
+            LogIn(id);
+            Until(() => SceneIndex == 1 && Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu != null);
+        }
+
+        /// <summary>The next start of the teacher program.</summary>
+        protected static void Restart()
+        {
+            Engine.Reset();
+            NewStart();
+            StartTeacher();
+        }
+
+        protected static string Post(string path, params (string, string)[] form) =>
+            new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:8719" + path, new System.Net.Http.FormUrlEncodedContent(
+                form.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2)))).Result.Content.ReadAsStringAsync().Result;
+
+        protected static bool Active(string path) => Driver.Find(path).activeInHierarchy;
 
         protected static string Text(string path) => Driver.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 

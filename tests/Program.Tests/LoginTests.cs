@@ -18,17 +18,7 @@ namespace Program.Tests
         string AccountFile => Path.Combine(DataPath, "AccountData.bin");
         string Missions => Path.Combine(DataPath, "StreamingAssets", "MissionVideos");
 
-        void LogIn(string id, string password)
-        {
-            Driver.Type(Login + "ID", id);
-            Driver.Type(Login + "Password", password);
-            Driver.Click(Login + "LoginButton");
-        }
-
-        static JsonNode ServerAccount(string id) =>
-            JsonNode.Parse(new HttpClient().PostAsync("http://127.0.0.1:8719/account",
-                new FormUrlEncodedContent(new[] { KeyValuePair.Create("id", id), KeyValuePair.Create("password", "1234") })).Result
-                .Content.ReadAsStringAsync().Result)["data"];
+        static JsonNode ServerAccount(string id) => JsonNode.Parse(Post("/account", ("id", id), ("password", "1234")))["data"];
 
         [Fact]
         public void LogInSavesTheAccountSendsTheMacAndLoadsTheMainScene()
@@ -106,21 +96,18 @@ namespace Program.Tests
             Directory.CreateSymbolicLink(Path.Combine(changed, "files"), Path.Combine(AppContext.BaseDirectory, "files"));
             var seed = Path.Combine(changed, "accounts.json");
             File.WriteAllText(seed, File.ReadAllText(seed).Replace("\"ani_version\": \"1\"", "\"ani_version\": \"2\""));
-            StartWeb(changed);
+            // The next start with the same versions downloads nothing and goes straight on.
+            Restart();
+            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
+            Assert.Equal(1, SceneIndex);
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")));
 
-            SceneManagerStart();
+            StartWeb(changed);
+            Restart();
             Until(() => SceneIndex == 1);
             Assert.Equal("2", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.txt")));
             Assert.True(File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")) > written);
             Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "intro.txt")));
-        }
-
-        /// <summary>The next start: the saved account logs in by itself.</summary>
-        void SceneManagerStart()
-        {
-            Engine.Reset();
-            NewStart();
-            StartTeacher();
         }
 
         [Fact]
