@@ -30,9 +30,15 @@ namespace Host
             Resources.Register("Prefabs/Popups/ScoreHelp", Engine.Prefab(() => Popup<InstancePopup_Base>("ScoreHelp", "왼쪽 클릭과 휠 위로 별을 더하고, 오른쪽 클릭과 휠 아래로 뺍니다.")));
             Resources.Register("Prefabs/Popups/TeamIconSelect", Engine.Prefab(IconSelect));
             Resources.Register("Prefabs/Popups/EditTeam", Engine.Prefab(EditTeam));
-            Resources.Register("Prefabs/Popups/Award", Engine.Prefab(() => Popup<AwardPopup>("Award", "")));
+            Resources.Register("Prefabs/Popups/Award", Engine.Prefab(ScoreBoards.Award));
             Resources.Register("Prefabs/Popups/Alert", Engine.Prefab(Alert));
-            Resources.Register("Prefabs/Popups/Loading", Engine.Prefab(() => Obj("Loading").AddComponent<LoadingPopup>().gameObject));
+            Resources.Register("Prefabs/Popups/Loading", Engine.Prefab(() =>
+            {
+                var go = Obj("Loading");
+                go.AddComponent<LoadingPopup>();
+                Label("Text", go, "미션 영상을 불러오는 중입니다.");
+                return go;
+            }));
         }
 
         static GameObject Popup<T>(string name, string text) where T : Popup_Base

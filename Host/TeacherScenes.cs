@@ -1,6 +1,7 @@
 // The teacher program's scenes and prefabs, built in code: Title (0) and Main (1).
 using System.Linq;
 using RenderHeads.Media.AVProVideo.Demos;
+using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -63,7 +64,7 @@ namespace Host
             var controller = menus.AddComponent<UIMenuController>();
             var profile = Profile(menus, system);
             var select = SelectContents(menus);
-            var contents = Obj("Contents", menus);
+            var contents = Contents(menus);
             controller.Set("MenuUIs", new[] { profile, select, contents, Obj("EditTeam", menus) });
             var flash = Picture("Flash", canvas);
             canvas.AddComponent<MainUiRoot>().Set("MenuController", controller).Set("FlashImage", flash);
@@ -126,6 +127,50 @@ namespace Host
                 .Set("MissionListRoot", Obj("List", mission))
                 .Set("MissionListElement", element)
                 .Set("MonthDropDown", dropdown);
+            return go;
+        }
+    
+
+        /// <summary>The mission session: video content, score content, the bottom bar and the video controller.</summary>
+        static GameObject Contents(GameObject menus)
+        {
+            var go = Obj("Contents", menus);
+            var menu = go.AddComponent<UIMenu_Content>();
+            var video = Obj("Video", go);
+            var display = video.AddComponent<DisplayUGUI>();
+            var subtitle = Label("Subtitle", video);
+            var subtitles = subtitle.gameObject.AddComponent<SubtitlesUGUI>().Set("_text", subtitle);
+            var score = ScoreBoards.Build(go);
+
+            var bar = Obj("Bottom", go);
+            var group = bar.AddComponent<CanvasGroup>();
+            var trigger = bar.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+            trigger.onPointerEnter.AddPersistentListener(menu, "OnEnterPointerOnControl");
+            trigger.onPointerExit.AddPersistentListener(menu, "OnExitPointerOnControl");
+            Button("Prev", bar, menu, "OnClickPreProgressButton", "이전");
+            Button("Next", bar, menu, "OnClickNextProgressButton", "다음");
+            Button("Home", bar, menu, "OnClickHome", "홈");
+            Button("Help", bar, menu, "OnClickHelp", "도움말");
+
+            var controller = Obj("VideoController").AddComponent<VideoController>();
+            var play = Toggle("Play", bar, false, controller, "OnTogglePlay");
+            var subtitleToggle = Toggle("SubtitleToggle", bar, true, menu, "OnToggleSubscription");
+            var mute = Toggle("Mute", bar, false, controller, "OnMuteChange");
+            Slider Slide(string name, float value, string method)
+            {
+                var slider = Obj(name, bar).AddComponent<Slider>().Set("m_Value", value);
+                slider.onValueChanged.AddPersistentListener(controller, method);
+                return slider;
+            }
+            var player = Engine.Prefab(() => Obj("Player").AddComponent<MediaPlayer>().gameObject);
+            foreach (var field in new[] { "OpeningVideoPrefab", "MissionIntroVideoPrefab", "DiscussionVideoPrefab", "MissionVideoPrefab", "MissionEndingVideoPrefab", "EndingVideoPrefab" })
+                controller.Set(field, player);
+            controller.Set("_mediaDisplay", display).Set("_videoSeekSlider", Slide("Seek", 0f, "OnVideoSeekSlider"))
+                .Set("_audioVolumeSlider", Slide("Volume", 1f, "OnAudioVolumeSlider"))
+                .Set("_subtitleUIText", subtitles).Set("SubtitleToggle", subtitleToggle).Set("PlayToggle", play)
+                .Set("_subtitleText", subtitle).Set("_MuteToggle", mute);
+            menu.Set("Contents", new[] { video, score.gameObject }).Set("_videoController", controller).Set("_scoreController", score)
+                .Set("PlayToggle", play).Set("SubtitleToggle", subtitleToggle).Set("ControlCanvasRoot", group);
             return go;
         }
     }

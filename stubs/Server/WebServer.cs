@@ -149,7 +149,8 @@ namespace Server
             return Ok(newUid.ToString());
         }
 
-        public IReadOnlyDictionary<string, string> Log(int uid) => logs[uid];
+        /// <summary>The play log rows by their id.</summary>
+        public IReadOnlyDictionary<int, Dictionary<string, string>> Logs { get { lock (this) return new Dictionary<int, Dictionary<string, string>>(logs); } }
 
         /// <summary>The account reply: MAC addresses joined by "\n", each file name made a URL on this server.</summary>
         JsonObject UserInfo(JsonObject account)
