@@ -98,6 +98,23 @@ namespace Program.Tests
             Until(() => SceneIndex == 1 && Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu != null);
         }
 
+        /// <summary>Logs in with a stored profile and clicks a mission of the month's list.</summary>
+        protected void StartMission(int month, int index)
+        {
+            StartWeb();
+            Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
+            StartTeacher();
+            LogInToMain();
+            Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMonth/Dropbox/Dropdown").GetComponent<UnityEngine.UI.Dropdown>().value = month;
+            Frames(1);
+            var list = Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMission/List").transform;
+            UnityEngine.EventSystems.EventSystem.Click(list.GetChild(index).gameObject);
+            Assert.True(Active("PopupRoot/Loading"));
+            Until(() => InSession);
+        }
+
+        protected static bool InSession => Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu is UIMenu_Content;
+
         /// <summary>The next start of the teacher program.</summary>
         protected static void Restart()
         {

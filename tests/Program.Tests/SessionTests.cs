@@ -16,23 +16,7 @@ namespace Program.Tests
         static UIMenu_Content Content => Driver.Find("Canvas/Menus/Contents").GetComponent<UIMenu_Content>();
         static VideoController Video => Object.FindObjectOfType<VideoController>();
         static MediaPlayer Player => Video.CurrentPlayer;
-        static bool InSession => Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu is UIMenu_Content;
         static AudioSource Music => GameObject.Find("BGMPlayer").GetComponent<AudioSource>();
-
-        /// <summary>Logs in with a stored profile and clicks a mission of the month's list.</summary>
-        void StartMission(int month, int index)
-        {
-            StartWeb();
-            Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
-            StartTeacher();
-            LogInToMain();
-            Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMonth/Dropbox/Dropdown").GetComponent<Dropdown>().value = month;
-            Frames(1);
-            var list = Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMission/List").transform;
-            UnityEngine.EventSystems.EventSystem.Click(list.GetChild(index).gameObject);
-            Assert.True(Active("PopupRoot/Loading"));
-            Until(() => InSession);
-        }
 
         [Fact]
         public void AMissionStartsWithItsClipsLoadedAndTheOpeningPlaying()
