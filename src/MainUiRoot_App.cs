@@ -62,7 +62,8 @@ public class MainUiRoot_App : MonoBehaviour
 		catch
 		{
 			// Index 6 is the fallback title shown when room values could not be read, so
-			// ProgressTitles needs at least seven entries.
+			// ProgressTitles needs at least seven entries. UpdateUI shows it from TeamProgress.
+			TeamProgress = 6;
 			Title.text = ProgressTitles[6];
 			TeamNames = new string[] { "" };
 		}
@@ -72,8 +73,7 @@ public class MainUiRoot_App : MonoBehaviour
 
 	void UpdateUI()
 	{
-		// Runs after the catch too, so TeamProgress keeps its last value and the fallback title is
-		// overwritten.
+		// Runs after the catch too, where TeamProgress is set to the fallback title's index.
 		Title.text = ProgressTitles[TeamProgress];
 		TeamName.text = CurrentTeamName;
 
@@ -201,7 +201,7 @@ public class MainUiRoot_App : MonoBehaviour
 
 	public void OnClickToggleStart()
 	{
-		PhotonListener.ClickButtonType ButtonType = PhotonListener.ClickButtonType.StartVideo;
+		PhotonListener.ClickButtonType ButtonType = bPlaying ? PhotonListener.ClickButtonType.PauseVideo : PhotonListener.ClickButtonType.StartVideo;
 		Singleton<DataManager_App>.Instance.GetPhotonListener().SendRaiseMessage(PhotonListener.RaiseEventType.ButtonPress, (int)ButtonType);
 	}
 }

@@ -16,7 +16,8 @@ namespace Server
             string dataDir = args.Length > 0 ? args[0] : AppContext.BaseDirectory;
             var settings = Settings(dataDir);
             new WebServer(dataDir, (int)settings["webPort"]).Start();
-            Console.WriteLine($"web server on http://127.0.0.1:{settings["webPort"]}/");
+            new RoomServer((int)settings["roomPort"]).Start();
+            Console.WriteLine($"web server on http://127.0.0.1:{settings["webPort"]}/, room server on 127.0.0.1:{settings["roomPort"]}");
             Thread.Sleep(Timeout.Infinite);
         }
     }

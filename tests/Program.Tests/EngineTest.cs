@@ -63,13 +63,13 @@ namespace Program.Tests
         }
 
         /// <summary>Steps frames until the condition holds, failing after the given seconds of real time.</summary>
-        protected static void Until(Func<bool> condition, double seconds = 10)
+        protected static void Until(Func<bool> condition, double seconds = 10, Action frame = null)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
                 if (DateTime.Now > end) throw new TimeoutException("condition not met");
-                Driver.Frame();
+                (frame ?? (() => Driver.Frame()))();
                 System.Threading.Thread.Sleep(1);
             }
         }
@@ -133,7 +133,7 @@ namespace Program.Tests
 
         protected static int SceneIndex => SceneManager.GetActiveScene().buildIndex;
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Web?.Stop();
             Engine.Reset();
