@@ -10,6 +10,7 @@ namespace Host
     {
         public static void Register()
         {
+            Prefabs.RegisterAudio();
             SceneManager.Register("Login_App", BuildLogin);
             SceneManager.Register("Main_App", BuildMain);
         }

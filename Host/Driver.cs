@@ -78,7 +78,8 @@ namespace Host
                 var image = go.GetComponent<Image>();
                 var toggle = go.GetComponent<Toggle>();
                 var slider = go.GetComponent<Slider>();
-                if (text != null && text.enabled) lines.Add($"{path}: \"{text.text}\"");
+                string color = text == null || text.color.Equals(Color.white) ? "" : $" ({text.color.r:0.#}, {text.color.g:0.#}, {text.color.b:0.#})";
+                if (text != null && text.enabled) lines.Add($"{path}: \"{text.text}\"{color}");
                 if (image != null && image.enabled && image.sprite != null) lines.Add($"{path} [{image.sprite.name}]");
                 if (toggle != null) lines.Add($"{path} ({(toggle.isOn ? "on" : "off")})");
                 if (slider != null) lines.Add($"{path} = {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}");

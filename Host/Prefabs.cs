@@ -10,7 +10,8 @@ namespace Host
     {
         public static Sprite[] Logos => Enumerable.Range(1, 8).Select(i => Resources.Load<Sprite>("Logos/Team" + i)).ToArray();
 
-        public static void Register()
+        /// <summary>The players of the music and the sound effects, which both programs use.</summary>
+        public static void RegisterAudio()
         {
             Resources.Register("Prefabs/BGMPlayer", Engine.Prefab(() =>
             {
@@ -25,6 +26,11 @@ namespace Host
                 go.AddComponent<SFAudioController>();
                 return go;
             }));
+        }
+
+        public static void Register()
+        {
+            RegisterAudio();
             Resources.Register("Prefabs/Popups/SelectMissionHelp", Engine.Prefab(() => Popup<SelectMissionHelpPopup>("SelectMissionHelp", "미션을 골라 수업을 시작하세요.")));
             Resources.Register("Prefabs/Popups/MissionHelp", Engine.Prefab(() => Popup<MissionHelpPopup>("MissionHelp", "다음·이전 버튼, 방향키, 숫자 1~7로 단계를 옮깁니다.")));
             Resources.Register("Prefabs/Popups/ScoreHelp", Engine.Prefab(() => Popup<InstancePopup_Base>("ScoreHelp", "왼쪽 클릭과 휠 위로 별을 더하고, 오른쪽 클릭과 휠 아래로 뺍니다.")));
@@ -98,6 +104,7 @@ namespace Host
             var off = Button("Off", go, slot, "OnClickActiveTeam", "꺼짐");
             var field = Field("Name", go);
             field.onEndEdit.AddPersistentListener(slot, "OnEndEdit");
+            field.gameObject.AddComponent<InputFieldCutter>().Length = 8;
             var logo = Button("Logo", go, slot, "OnClickSelectButton", "로고");
             var selected = Obj("Selected", logo.gameObject);
             return slot.Set("PopupPosition", Obj("PopupPosition", go).transform)

@@ -111,6 +111,14 @@ namespace Host
             Label("Text", month);
             var dropdown = Obj("Dropdown", Obj("Dropbox", month)).AddComponent<Dropdown>();
             dropdown.onValueChanged.AddPersistentListener(menu, "OnSelectMonth");
+            var template = Obj("Template", dropdown.gameObject, false);
+            var item = Obj("Item", template);
+            item.AddComponent<Toggle>();
+            var itemLabel = Label("Label", item);
+            item.AddComponent<MisisonDropDownItem>().Set("ItemText", itemLabel).Set("ItemBG", Picture("Background", item))
+                .Set("ActiveTextColor", new Color(1f, 0.6f, 0f)).Set("DisalbeTextColor", new Color(0.3f, 0.3f, 0.3f));
+            dropdown.template = (RectTransform)template.transform;
+            dropdown.itemText = itemLabel;
             var mission = Obj("SelectMission", contents);
             Label("Text", mission);
 

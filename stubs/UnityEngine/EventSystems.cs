@@ -43,7 +43,10 @@ namespace UnityEngine.EventSystems
             {
                 var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.enabled).ToList();
                 if (handlers.Count == 0) continue;
-                handlers.ForEach(handle);
+                foreach (var h in handlers)
+                {
+                    try { handle(h); } catch (System.Exception e) { Engine.Log(e); }
+                }
                 return true;
             }
             return false;

@@ -157,8 +157,40 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    /// <summary>A click shows the list: a copy of the template with an item (a Toggle and its Text)
+    /// for each option; picking one sets the value and hides the list.</summary>
+    public class Dropdown : Selectable, IPointerClickHandler
     {
+        public RectTransform template;
+        public Text itemText;
+        GameObject list;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (list) { Hide(); return; }
+            if (!template || !interactable) return;
+            list = Instantiate(template.gameObject, transform);
+            list.name = "DropdownList";
+            var item = list.transform.Find(itemText.transform.parent.gameObject.name);
+            for (int i = 0; i < options.Count; i++)
+            {
+                var copy = i == 0 ? item.gameObject : Instantiate(item.gameObject, item.parent);
+                copy.name = "Item" + i;
+                copy.transform.Find(itemText.gameObject.name).GetComponent<Text>().text = options[i].text;
+                var toggle = copy.GetComponent<Toggle>();
+                toggle.isOn = i == value;
+                int index = i;
+                toggle.onValueChanged.AddListener(on => { value = index; Hide(); });
+            }
+            list.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            if (list) Destroy(list);
+            list = null;
+        }
+
         [Serializable]
         public class OptionData
         {

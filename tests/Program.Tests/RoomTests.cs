@@ -92,12 +92,13 @@ namespace Program.Tests
             Assert.Equal(0, Property(RoomProperty.MissionProgress));
             Driver.Key(KeyCode.Alpha3);
             Driver.Key(KeyCode.Space);
-            Assert.Equal((2, false), ((int)Property(RoomProperty.MissionProgress), (bool)Property(RoomProperty.IsPlayingVideo)));
+            Until(() => (int)Property(RoomProperty.MissionProgress) == 2 && !(bool)Property(RoomProperty.IsPlayingVideo));
 
             Driver.Key(KeyCode.Escape);
             Driver.Click("Canvas/Menus/SelectContents/Top/LeftButtons/EditTeam");
             Driver.Click("PopupRoot/EditTeam/Teams/Team1/On");
             Driver.Click("PopupRoot/EditTeam/Bottom/NextButton");
+            Until(() => ((string[])Property(RoomProperty.TeamNames)).Length == 3);
             Assert.Equal(new[] { "2팀", "3팀", "4팀" }, (string[])Property(RoomProperty.TeamNames));
         }
 

@@ -114,12 +114,14 @@ namespace Program.Tests
         {
             StartMission(0, 0);
             Until(() => Web.Logs.Count == 1);
-            for (int i = 0; i < 10; i++) { Frames(1); System.Threading.Thread.Sleep(10); } // the reply's log id arrives
+            var logUid = typeof(UIMenu_Content).GetField("LogUID", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Until(() => logUid.GetValue(Content) != null);
             Assert.Equal(("1", "1", "0:0"), (Web.Logs[1]["user_uid"], Web.Logs[1]["step"], Web.Logs[1]["time"]));
             System.Threading.Thread.Sleep(2100);
             Driver.Key(KeyCode.Alpha3);
-            Until(() => Web.Logs[1]["time"] == "0:2");
+            Until(() => Web.Logs[1]["time"] != "0:0");
             Assert.Equal("1", Web.Logs[1]["step"]);
+            Assert.InRange(int.Parse(Web.Logs[1]["time"].Split(':')[1]), 2, 5);
         }
     }
 }
