@@ -106,7 +106,7 @@ namespace Host
                 case "leave": EventSystem.Exit(Find(Arg(1))); break;
                 case "select": Find(Arg(1)).GetComponent<Dropdown>().value = int.Parse(Arg(2)); break;
                 case "slide": Find(Arg(1)).GetComponent<Slider>().value = Number(Arg(2)); break;
-                case "key": Key(Enum.Parse<KeyCode>(Arg(1), true), Arg(2) == "shift"); return true;
+                case "key": Key(Enum.Parse<KeyCode>(Arg(1).Length == 1 && char.IsDigit(Arg(1)[0]) ? "Alpha" + Arg(1) : Arg(1), true), Arg(2) == "shift"); return true;
                 case "wait": Wait(Number(Arg(1))); return true;
                 case "show": Console.WriteLine(Show()); return true;
                 case "quit": Application.Quit(); return true;
