@@ -70,7 +70,6 @@ public static class PhotonNetwork
     static TcpClient client;
     static StreamWriter writer;
     static bool connecting;
-    static string version;
     static RoomInfo[] roomList = new RoomInfo[0];
 
     static PhotonNetwork()
@@ -101,7 +100,6 @@ public static class PhotonNetwork
     {
         if (connecting || connected) return false;
         connecting = true;
-        version = gameVersion;
         var settings = JsonNode.Parse(Resources.Load<TextAsset>("PhotonServerSettings").text);
         var tcp = new TcpClient();
         client = tcp;

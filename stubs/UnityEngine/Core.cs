@@ -133,7 +133,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
@@ -163,8 +162,6 @@ namespace UnityEngine
             Engine.Step(co, true);
             return co;
         }
-
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
@@ -265,7 +262,6 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;
         public void UnPause() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     /// <summary>
