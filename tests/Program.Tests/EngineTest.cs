@@ -102,7 +102,7 @@ namespace Program.Tests
         protected void StartMission(int month, int index)
         {
             StartWeb();
-            Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
+            RegisterProfileOnServer();
             StartTeacher();
             LogInToMain();
             Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMonth/Dropbox/Dropdown").GetComponent<UnityEngine.UI.Dropdown>().value = month;
@@ -126,6 +126,15 @@ namespace Program.Tests
         protected static string Post(string path, params (string, string)[] form) =>
             new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:8719" + path, new System.Net.Http.FormUrlEncodedContent(
                 form.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2)))).Result.Content.ReadAsStringAsync().Result;
+
+        protected static void RegisterProfileOnServer() =>
+            Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
+
+        protected static UnityEngine.AudioSource Music => GameObject.Find("BGMPlayer").GetComponent<UnityEngine.AudioSource>();
+
+        /// <summary>The sound effects of the clip that are playing now.</summary>
+        protected static int Effects(string clip) => UnityEngine.Object.FindObjectOfType<AudioManager>().transform.Cast<Transform>()
+            .Count(t => t.GetComponent<UnityEngine.AudioSource>().clip?.name == "Sounds/" + clip);
 
         protected static bool Active(string path) => Driver.Find(path).activeInHierarchy;
 

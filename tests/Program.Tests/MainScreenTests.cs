@@ -14,9 +14,6 @@ namespace Program.Tests
 
         static Lang Lang => Singleton<BuildManager>.Instance.lang;
 
-        static void RegisterProfileOnServer() =>
-            Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
-
         static int PopupCount => GameObject.Find("PopupRoot").transform.childCount;
 
         [Fact]
@@ -26,7 +23,7 @@ namespace Program.Tests
             StartTeacher();
             LogInToMain();
             Assert.True(Active(Profile) && !Active(Select));
-            var music = GameObject.Find("BGMPlayer").GetComponent<AudioSource>();
+            var music = Music;
             Assert.True(music.isPlaying && music.loop);
             Assert.Equal("Sounds/MainBGM", music.clip.name);
             Frames(40);

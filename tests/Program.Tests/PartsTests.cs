@@ -16,13 +16,10 @@ namespace Program.Tests
         void StartMain(bool profile)
         {
             StartWeb();
-            if (profile) Post("/profile/update", ("user_uid", "1"), ("school", "햇살유치원"), ("class_name", "해바라기반"), ("class_size", "20"));
+            if (profile) RegisterProfileOnServer();
             StartTeacher();
             LogInToMain();
         }
-
-        static int Effects(string clip) => Object.FindObjectOfType<AudioManager>().transform.Find("EffectAudio") is Transform t
-            && t.GetComponent<AudioSource>().clip.name == "Sounds/" + clip ? 1 : 0;
 
         [Fact]
         public void TeamNameFieldsAreCutToTheirLengthAndClearedOnFocus()

@@ -11,9 +11,6 @@ namespace Program.Tests
         const string Score = "Canvas/Menus/Contents/Score/";
         const string Board = Score + "Board4/";
 
-        static AudioSource Music => GameObject.Find("BGMPlayer").GetComponent<AudioSource>();
-        static int Effects(string clip) => Object.FindObjectOfType<AudioManager>().transform.Cast<Transform>()
-            .Count(t => t.GetComponent<AudioSource>().clip?.name == "Sounds/" + clip);
 
         void StartScoreBoard()
         {

@@ -16,7 +16,6 @@ namespace Program.Tests
         static UIMenu_Content Content => Driver.Find("Canvas/Menus/Contents").GetComponent<UIMenu_Content>();
         static VideoController Video => Object.FindObjectOfType<VideoController>();
         static MediaPlayer Player => Video.CurrentPlayer;
-        static AudioSource Music => GameObject.Find("BGMPlayer").GetComponent<AudioSource>();
 
         [Fact]
         public void AMissionStartsWithItsClipsLoadedAndTheOpeningPlaying()
