@@ -32,14 +32,22 @@ namespace Host
         /// <summary>An object by its path from its scene root, the first part naming the root.</summary>
         public static GameObject Find(string path)
         {
-            var parts = path.TrimEnd('/').Split(new[] { '/' }, 2);
+            var parts = path.TrimEnd('/').Split('/');
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects().Where(r => r.name == parts[0]))
             {
-                if (parts.Length == 1) return root;
-                var found = root.transform.Find(parts[1]);
+                var found = root.transform;
+                foreach (var part in parts.Skip(1)) found = found == null ? null : Child(found, part);
                 if (found != null) return found.gameObject;
             }
             throw new ArgumentException("no object at " + path);
+        }
+
+        /// <summary>The child a path part names: NAME is the first child so called, NAME#N the N-th.</summary>
+        static Transform Child(Transform parent, string part)
+        {
+            int hash = part.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n)) part = part.Substring(0, hash);
+            return parent.Cast<Transform>().Where(c => c.gameObject.name == part).Skip(n - 1).FirstOrDefault();
         }
 
         public static void Click(string path)
@@ -66,14 +74,16 @@ namespace Host
             Frame(key, shift);
         }
 
-        /// <summary>The texts and pictures on screen, by path.</summary>
+        /// <summary>The texts and pictures on screen, by path, and the focused object.</summary>
         public static string Show()
         {
             var lines = new List<string>();
+            var focus = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
             void Walk(Transform t, string path)
             {
                 var go = t.gameObject;
-                if (!go.activeInHierarchy) return;
+                if (!go.activeInHierarchy || go.GetComponent<CanvasGroup>()?.alpha == 0) return;
+                if (go == focus) lines.Add($"{path} (focus)");
                 var text = go.GetComponent<Text>();
                 var image = go.GetComponent<Image>();
                 var toggle = go.GetComponent<Toggle>();
@@ -83,7 +93,12 @@ namespace Host
                 if (image != null && image.enabled && image.sprite != null) lines.Add($"{path} [{image.sprite.name}]");
                 if (toggle != null) lines.Add($"{path} ({(toggle.isOn ? "on" : "off")})");
                 if (slider != null) lines.Add($"{path} = {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}");
-                foreach (Transform child in t) Walk(child, path + "/" + child.gameObject.name);
+                var seen = new Dictionary<string, int>();
+                foreach (Transform child in t)
+                {
+                    int n = seen[child.gameObject.name] = seen.GetValueOrDefault(child.gameObject.name) + 1;
+                    Walk(child, path + "/" + child.gameObject.name + (n > 1 ? "#" + n : ""));
+                }
             }
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Walk(root.transform, root.name);
             return string.Join(Environment.NewLine, lines);
