@@ -66,10 +66,13 @@ namespace Host
             Frame();
         }
 
+        /// <summary>The object that has the focus: the EventSystem's selected object.</summary>
+        static GameObject Focused => EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+
         /// <summary>A key pressed for one frame; Return first ends the edit of a focused field.</summary>
         public static void Key(KeyCode key, bool shift = false)
         {
-            var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            var selected = Focused;
             if (key == KeyCode.Return && selected) selected.GetComponent<InputField>()?.DeactivateInputField();
             Frame(key, shift);
         }
@@ -78,7 +81,7 @@ namespace Host
         public static string Show()
         {
             var lines = new List<string>();
-            var focus = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            var focus = Focused;
             void Walk(Transform t, string path)
             {
                 var go = t.gameObject;

@@ -137,7 +137,6 @@ namespace Host
                 .Set("MonthDropDown", dropdown);
             return go;
         }
-    
 
         /// <summary>The mission session: video content, score content, the bottom bar and the video controller.</summary>
         static GameObject Contents(GameObject menus)
