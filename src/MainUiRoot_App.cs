@@ -52,9 +52,9 @@ public class MainUiRoot_App : MonoBehaviour
 			TeamNames = (string[])PhotonNetwork.room.CustomProperties[RoomProperty.TeamNames.ToString()];
 			bPlaying = (bool)PhotonNetwork.room.CustomProperties[RoomProperty.IsPlayingVideo.ToString()];
 
-			// The first team is picked only once; after that the chosen team is kept across
-			// updates.
-			if (CurrentTeamName == "")
+			// The first team is picked when no team is chosen yet, or when the chosen one has left
+			// the list (renamed or switched off); otherwise the chosen team is kept across updates.
+			if (TeamNames.Contains(CurrentTeamName) == false)
 			{
 				CurrentTeamName = TeamNames[0];
 			}
@@ -66,6 +66,7 @@ public class MainUiRoot_App : MonoBehaviour
 			TeamProgress = 6;
 			Title.text = ProgressTitles[6];
 			TeamNames = new string[] { "" };
+			CurrentTeamName = "";
 		}
 
 		UpdateUI();

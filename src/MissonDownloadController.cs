@@ -39,9 +39,9 @@ public class MissonDownloadController : MonoBehaviour
 
     public string MakeVersionPath(string MissionName, string VideoName)
     {
-        // The version file shares the media file's name with a .txt extension, for example "a.mp4"
-        // gives "a.txt".
-        string Name = Path.ChangeExtension( VideoName, "txt");
+        // The version file is the media file's whole name with ".txt" added, for example "a.mp4"
+        // gives "a.mp4.txt", so "a.srt" beside it keeps its own version.
+        string Name = VideoName + ".txt";
         return GetMissionDirectory() + "/" + MissionName + "/" + Name;
     }
     //===================================
@@ -58,14 +58,14 @@ public class MissonDownloadController : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true when the file must be fetched. An empty name, or a path that resolves outside
+    /// Returns true when the file must be fetched. An empty or missing name, or a path that resolves outside
     /// the mission directory, is never fetched. A file is fetched if it is not stored (an .mp4 as
     /// its ".aes" file) or has no version file, or if the stored version is below NewVersion. Example: stored 3 and new 3
     /// gives false; stored 3 and new 4 gives true.
     /// </summary>
     public bool IsDownloadTarget( string MissionName, string FileName, int NewVersion)
     {
-        if(FileName == "")
+        if(string.IsNullOrEmpty(FileName))
         {
             return false;
         }
@@ -348,6 +348,8 @@ public class MissonDownloadController : MonoBehaviour
             {
                 Debug.Log("Faild Download : " + Directory.Exists( Path.GetDirectoryName( DownloadList[i].FullPath)).ToString() );                
             }
+
+            DownloadWWW.Dispose();
         }
 
         if(OnComplateDownloads_Event != null)

@@ -80,7 +80,7 @@ public class NetworkDataobject : ScriptableObject
     {
         public string URL;
         public ParameterString[] ParameterStrings;
-        public ParameterString[] ParameterNumbers;
+        public ParameterNumber[] ParameterNumbers;
     };
 
     [System.Serializable]

@@ -113,9 +113,9 @@ public class NetworkManager : Singleton<NetworkManager>
 		// The server counts steps from 1 while MissionProgress starts at 0, so the first stage is
 		// sent as step 1.
 		int Num = ((int)Progress + 1);
-		// Minutes and seconds are not zero-padded and hours are dropped, so 1h 2m 5s is sent as
-		// "2:5".
-		string Time = time.Minutes + ":" + time.Seconds;
+		// Minutes and seconds are not zero-padded and hours count as minutes, so 1h 2m 5s is sent
+		// as "62:5".
+		string Time = (int)time.TotalMinutes + ":" + time.Seconds;
 		form.AddField("user_uid", user_uid);
 		form.AddField("step", Num.ToString());
 		form.AddField("time", Time);
@@ -132,7 +132,7 @@ public class NetworkManager : Singleton<NetworkManager>
 		var URL = NetworkRequestData._playLog.Request.URL;
 		WWWForm form = new WWWForm();
 		int Num = ((int)Progress + 1);
-		string Time = time.Minutes + ":" + time.Seconds;
+		string Time = (int)time.TotalMinutes + ":" + time.Seconds;
 		form.AddField("log_uid", log_uid);
 		form.AddField("step", Num.ToString());
 		form.AddField("time", Time);
@@ -181,5 +181,7 @@ public class NetworkManager : Singleton<NetworkManager>
 			Debug.Log("Received :" + webRequest.downloadHandler.text);
 			if (EndCallback != null) { EndCallback(webRequest.downloadHandler.text); }
         }
+
+        webRequest.Dispose();
     }
 }

@@ -17,6 +17,7 @@ public class SFAudioController : MonoBehaviour
     public void PlayAudio(AudioClip Clip, float Volume)
     {
         AudioPlayer.clip = Clip;
+        AudioPlayer.volume = Volume;
         AudioPlayer.Play();
 
         // The string must match DestryAudio by name. The object destroys itself once the clip's

@@ -164,9 +164,9 @@ public class ScoreBox : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
         {
             AddScore(1);
         }
-        else
+        else if(eventData.scrollDelta.y < 0)
         {
-            // A zero scroll delta also counts as a decrease.
+            // A zero scroll delta, such as a horizontal scroll, changes nothing.
             AddScore(-1);
         }
     }

@@ -55,8 +55,9 @@ public class TeamBoard : MonoBehaviour
                     break;
             }
             Scores[i].Initalize(ScoreImage);
-            // The handler is added again on each Initalize, so repeated calls make one score
-            // change trigger several refreshes.
+            // The handler is removed before it is added, so repeated Initalize calls keep one
+            // refresh for each score change.
+            Scores[i].OnChangedScore_Event -= OnChangeScore;
             Scores[i].OnChangedScore_Event += OnChangeScore;
         }
         UpdateScoreReuslt();

@@ -87,6 +87,8 @@ public class TeamDataController : MonoBehaviour
             List<TeamDataObject.TeamsInfo> datalist = new List<TeamDataObject.TeamsInfo>();
             datalist.Add(_teamDataObject._teamsInfo);
             TeamData.TeamInfos = datalist.ToArray();
+            // The new file's only entry, at Index 0, is this account's.
+            bExist = true;
         }
 
 

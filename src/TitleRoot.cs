@@ -255,6 +255,7 @@ public class TitleRoot : MonoBehaviour
             }
             else
             {
+                SwitchProgress(LoginProgress.Download);
                 CurrentDownloadCount = 0;
                 MaxDownloadCount = 0;
 

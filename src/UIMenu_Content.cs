@@ -313,9 +313,17 @@ public class UIMenu_Content : UIMenu_Base
                 // scoreboard disable mission
                 if (Singleton<BuildManager>.Instance.opt.scoreBoardDisableMissionIndexes.Contains(CurrentMissionIndex))
                 {
-                    // The skip goes through SwitchProgress. The rest of this call is dropped so
-                    // the skipped scoreboard stage is never published to the room.
-                    PassNextProgress();
+                    // The skip goes on in the direction of the move, through SwitchProgress. The
+                    // rest of this call is dropped so the skipped scoreboard stage is never
+                    // published to the room.
+                    if (IsRollback())
+                    {
+                        PassPreviousProgress();
+                    }
+                    else
+                    {
+                        PassNextProgress();
+                    }
                     return;
                 }
 

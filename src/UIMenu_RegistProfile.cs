@@ -189,9 +189,8 @@ public class UIMenu_RegistProfile : UIMenu_Base
                 /// 다음 선택 객체가 잆을 경우 최초 인덱스로 돌아감.
                 else 
                 {
-                    // With no neighbour, focus wraps to the first entry of Unity's global
-                    // selectable list, which may lie outside this menu.
-                    NextObject = Selectable.allSelectables[0];
+                    // With no neighbour, focus wraps to the form's first field.
+                    NextObject = KidGardenName;
                     system.SetSelectedGameObject(NextObject.gameObject);
                 }
             }
@@ -215,10 +214,13 @@ public class UIMenu_RegistProfile : UIMenu_Base
         if (CheckProfileInput() == false)
             return;               
 
-        // The callback switches menus without reading its bool argument, so the menu changes
-        // whatever result is reported.
+        // The callback's bool is the reply's error flag: the menu changes only once the profile
+        // is saved, and stays for another try when the update failed.
         Singleton<NetworkManager>.Instance.RequestUpdateProfile(Userid.ToString(), Kid, Class, People,(bool EmdCallback) => {
-            Singleton<DataManager>.Instance.GetUIRoot().MenuController.SwitchMenu(UIMenuController.MenuIndex.SelectContents);
+            if (EmdCallback == false)
+            {
+                Singleton<DataManager>.Instance.GetUIRoot().MenuController.SwitchMenu(UIMenuController.MenuIndex.SelectContents);
+            }
         });
     }
     #endregion

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 using UnityEngine;
 
 [Serializable]
-public class UserDataTest
+public class UserDataTest : ISerializable
 {
     private string m_UserGuid = "";
     private string m_UserDescription = "";

@@ -19,7 +19,7 @@ namespace UnityEngine
     }
 
     /// <summary>Downloads a URL's bytes; a coroutine that yields it waits until it is done.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         volatile bool done;
         public bool isDone => done;
@@ -41,6 +41,9 @@ namespace UnityEngine
                 done = true;
             });
         }
+
+        /// <summary>Lets go of the downloaded bytes.</summary>
+        public void Dispose() => bytes = null;
     }
 }
 
@@ -53,7 +56,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         string url;
         WWWForm form;
@@ -84,5 +87,8 @@ namespace UnityEngine.Networking
             });
             return op;
         }
+
+        /// <summary>Lets go of the received text.</summary>
+        public void Dispose() => downloadHandler.text = null;
     }
 }

@@ -98,13 +98,31 @@ namespace Program.Tests
             Until(() => SceneIndex == 1 && Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu != null);
         }
 
-        /// <summary>Logs in with a stored profile and clicks a mission of the month's list.</summary>
-        protected void StartMission(int month, int index)
+        /// <summary>A copy of the web server's data and files, with its accounts.json changed by edit.</summary>
+        protected string ChangedServer(Func<string, string> edit)
         {
-            StartWeb();
+            string changed = Path.Combine(DataPath, "server");
+            Directory.CreateDirectory(Path.Combine(changed, "files"));
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.json").Concat(Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files"))))
+                File.Copy(file, Path.Combine(changed, Path.GetRelativePath(AppContext.BaseDirectory, file)));
+            var seed = Path.Combine(changed, "accounts.json");
+            File.WriteAllText(seed, edit(File.ReadAllText(seed)));
+            return changed;
+        }
+
+        /// <summary>Logs in with a stored profile and clicks a mission of the month's list.</summary>
+        protected void StartMission(int month, int index, string server = null)
+        {
+            StartWeb(server);
             RegisterProfileOnServer();
             StartTeacher();
             LogInToMain();
+            OpenMission(month, index);
+        }
+
+        /// <summary>Clicks a mission of the month's list on the mission choice.</summary>
+        protected static void OpenMission(int month, int index)
+        {
             Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMonth/Dropbox/Dropdown").GetComponent<UnityEngine.UI.Dropdown>().value = month;
             Frames(1);
             var list = Driver.Find("Canvas/Menus/SelectContents/Contents/SelectMission/List").transform;

@@ -86,16 +86,13 @@ namespace Program.Tests
             Assert.DoesNotContain("intro.mp4", files);
             Assert.Contains("intro.mp4.aes", files);
             Assert.Contains("intro_sub.srt", files);
-            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.txt")));
+            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.mp4.txt")));
             var written = File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes"));
 
-            // A raised version on the server: only that file is fetched again.
-            string changed = Path.Combine(DataPath, "server");
-            Directory.CreateDirectory(changed);
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.json")) File.Copy(file, Path.Combine(changed, Path.GetFileName(file)));
-            Directory.CreateSymbolicLink(Path.Combine(changed, "files"), Path.Combine(AppContext.BaseDirectory, "files"));
-            var seed = Path.Combine(changed, "accounts.json");
-            File.WriteAllText(seed, File.ReadAllText(seed).Replace("\"ani_version\": \"1\"", "\"ani_version\": \"2\""));
+            // A raised version on the server: only that file is fetched again. Its subtitle, now
+            // of the same base name, keeps a version of its own.
+            string changed = ChangedServer(seed => seed.Replace("\"ani_version\": \"1\"", "\"ani_version\": \"2\"").Replace("\"mission_sub.srt\"", "\"mission.srt\""));
+            File.Copy(Path.Combine(changed, "files", "mission_sub.srt"), Path.Combine(changed, "files", "mission.srt"));
             // The next start with the same versions downloads nothing and goes straight on.
             Restart();
             Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
@@ -105,9 +102,12 @@ namespace Program.Tests
             StartWeb(changed);
             Restart();
             Until(() => SceneIndex == 1);
-            Assert.Equal("2", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.txt")));
+            Assert.Equal("2", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.mp4.txt")));
             Assert.True(File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")) > written);
-            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "intro.txt")));
+            Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "intro.mp4.txt")));
+            Restart();
+            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
+            Assert.Equal(1, SceneIndex);
         }
 
         [Fact]

@@ -52,6 +52,10 @@ namespace Program.Tests
             Driver.Click(Profile + "Top/NextButton");
             Assert.Equal(Lang.RequireTheNumberOfPeople, Text("PopupRoot/Alert/Content"));
 
+            // A head count that the server refuses leaves the profile to be mended.
+            Driver.Type(Profile + "ProfileInputs/People", "스물");
+            Driver.Click(Profile + "Top/NextButton");
+            Assert.Throws<System.TimeoutException>(() => Until(() => Active(Select), 1));
             Driver.Type(Profile + "ProfileInputs/People", "20");
             Driver.Click(Profile + "Top/NextButton");
             Until(() => Active(Select));
@@ -84,7 +88,8 @@ namespace Program.Tests
             LogInToMain("teacher2");
             Assert.Equal("1팀", Text(Profile + "Teams/Team1/Name/Text"));
             Assert.True(Active(Profile + "Teams/Team5/Off"));
-            Assert.Contains("\"teacher2\"", File.ReadAllText(Path.Combine(DataPath, "TeamData.bin")));
+            TeamDataObject.Load(out var saved);
+            Assert.Equal(new[] { "teacher", "teacher2" }, saved.TeamInfos.Select(t => t.AccountID));
 
             File.Delete(Path.Combine(DataPath, "AccountData.bin"));
             Restart();

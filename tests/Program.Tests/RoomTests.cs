@@ -167,6 +167,13 @@ namespace Program.Tests
             Steer(() => GameObject.Find("Award") != null);
             Assert.Equal("1팀", Text("PopupRoot/Award/Teams/Names"));
 
+            // The app's team leaves the room's list: it shows the list's first team.
+            Driver.Key(KeyCode.Escape);
+            Driver.Click("Canvas/Menus/SelectContents/Top/LeftButtons/EditTeam");
+            Driver.Click("PopupRoot/EditTeam/Teams/Team1/On");
+            Driver.Click("PopupRoot/EditTeam/Bottom/NextButton");
+            app.Show("Canvas/Team/Name: \"2팀\"", Pause);
+
             app.Send("click Canvas/Exit");
             app.Show("Canvas/LoginButton", Pause);
         }

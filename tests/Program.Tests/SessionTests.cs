@@ -35,6 +35,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMissionWithoutAnIntroOrSubtitlesStarts()
+        {
+            StartMission(0, 0, ChangedServer(seed => System.Text.RegularExpressions.Regex.Replace(seed, "\\s*\"(desc_file|desc_subtitle_file|ani_subtitle_file)\": \"[^\"]*\",", "")));
+            Driver.Key(KeyCode.Alpha3);
+            Assert.Equal(4000f, Player.Info.GetDurationMs());
+            Assert.False(Active("Canvas/Menus/Contents/Video/Subtitle"));
+            // The next start finds nothing to fetch and goes straight on.
+            Restart();
+            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
+            Assert.Equal(1, SceneIndex);
+        }
+
+        [Fact]
         public void StagesMoveByButtonsKeysAndTheEndOfEachClip()
         {
             StartMission(0, 0);
@@ -65,7 +78,14 @@ namespace Program.Tests
         [Fact]
         public void HookedDiscussionSkippedBoardAndMissingEndingFollowTheMission()
         {
-            StartMission(1, 1);
+            // Going back from the mission ending skips the board backwards.
+            StartMission(0, 1);
+            Driver.Key(KeyCode.Alpha6);
+            Driver.Key(KeyCode.LeftArrow);
+            Assert.Equal(Progress.DiscussionTime, Content.CurrentProgress);
+            Driver.Key(KeyCode.Escape);
+
+            OpenMission(1, 1);
             Driver.Key(KeyCode.Alpha4);
             Assert.Equal("DefaultVideos/normal/discussion_team.mp4", Player.m_VideoPath);
             Driver.Key(KeyCode.RightArrow);

@@ -171,16 +171,16 @@ namespace RenderHeads.Media.AVProVideo.Demos
         #region 디코딩한 미션영상을 재생
 
         /// <summary>
-        /// Stores the mission names and starts loading; null ending names become empty strings so
-        /// later path joins keep working.
+        /// Stores the mission names and starts loading; null intro, subtitle and ending names
+        /// become empty strings so later path joins keep working.
         /// </summary>
         public void InitMissionVideo(string missionName, string missionIntroVideoName, string missionVideoName, string missionIntroVideoSubtitle, string missionVideoSubtitle, string MissionEndingVideoName, string MissionEndingVideoSubtitle)
         {
             this.MissionFolder = missionName;
-            _missionIntroVideoName = missionIntroVideoName;
+            _missionIntroVideoName = ((missionIntroVideoName == null)) ? "" : missionIntroVideoName;
             _missionVideoName = missionVideoName;
-            _missionIntroSubtitleName = missionIntroVideoSubtitle;
-            _missionSubtitleName = missionVideoSubtitle;
+            _missionIntroSubtitleName = ((missionIntroVideoSubtitle == null)) ? "" : missionIntroVideoSubtitle;
+            _missionSubtitleName = ((missionVideoSubtitle == null)) ? "" : missionVideoSubtitle;
             _MissionEndingVideoName = ((MissionEndingVideoName == null)) ? "" : MissionEndingVideoName;
             _MissionEndingVideoSubtitleName = ((MissionEndingVideoSubtitle == null)) ? "" : MissionEndingVideoSubtitle;
 
