@@ -141,6 +141,14 @@ namespace Program.Tests
             StartTeacher();
         }
 
+        /// <summary>The next start, which logs in with the saved account and, with nothing to fetch, goes straight on.</summary>
+        protected static void RestartWithNothingToFetch()
+        {
+            Restart();
+            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
+            Assert.Equal(1, SceneIndex);
+        }
+
         protected static string Post(string path, params (string, string)[] form) =>
             new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:8719" + path, new System.Net.Http.FormUrlEncodedContent(
                 form.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2)))).Result.Content.ReadAsStringAsync().Result;

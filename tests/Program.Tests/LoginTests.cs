@@ -94,9 +94,7 @@ namespace Program.Tests
             string changed = ChangedServer(seed => seed.Replace("\"ani_version\": \"1\"", "\"ani_version\": \"2\"").Replace("\"mission_sub.srt\"", "\"mission.srt\""));
             File.Copy(Path.Combine(changed, "files", "mission_sub.srt"), Path.Combine(changed, "files", "mission.srt"));
             // The next start with the same versions downloads nothing and goes straight on.
-            Restart();
-            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
-            Assert.Equal(1, SceneIndex);
+            RestartWithNothingToFetch();
             Assert.Equal(written, File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")));
 
             StartWeb(changed);
@@ -105,9 +103,7 @@ namespace Program.Tests
             Assert.Equal("2", File.ReadAllText(Path.Combine(Missions, "Mission01", "mission.mp4.txt")));
             Assert.True(File.GetLastWriteTimeUtc(Path.Combine(Missions, "Mission01", "mission.mp4.aes")) > written);
             Assert.Equal("1", File.ReadAllText(Path.Combine(Missions, "Mission01", "intro.mp4.txt")));
-            Restart();
-            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
-            Assert.Equal(1, SceneIndex);
+            RestartWithNothingToFetch();
         }
 
         [Fact]

@@ -42,9 +42,7 @@ namespace Program.Tests
             Assert.Equal(4000f, Player.Info.GetDurationMs());
             Assert.False(Active("Canvas/Menus/Contents/Video/Subtitle"));
             // The next start finds nothing to fetch and goes straight on.
-            Restart();
-            Until(() => SceneIndex == 1 || Text("Canvas/Subtitle") != "");
-            Assert.Equal(1, SceneIndex);
+            RestartWithNothingToFetch();
         }
 
         [Fact]
