@@ -24,8 +24,7 @@ public class AlertPopup : InstancePopup_Base
     public void Initalize(string Content)
     {
         ContentText.text = Content;
-        Vector3 StartPos = ContentText.transform.localPosition;
-        // The text slides to local y 0 from wherever it starts. StartPos is not used.
+        // The text slides to local y 0 from wherever it starts.
         ContentText.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.InSine);
         // The popup stays for 2.5 s, fades over 0.5 s, then closes, about 3 s in all.
         Root.DOFade(0, 0.5f).SetDelay(2.5f).onComplete = () => 

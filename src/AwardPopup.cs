@@ -53,7 +53,6 @@ public class AwardPopup : InstancePopup_Base
         TeamRoot.alpha = 0.0f;
 
 
-        var bgmVolume = Singleton<AudioManager>.Instance.BGMVolume;
         Singleton<AudioManager>.Instance.SetMuteBGM(true);
 
 

@@ -183,9 +183,6 @@ public class MissonDownloadController : MonoBehaviour
 
         NetworkTables.Table_Account.user_info table = AccountTable.Info.data;
 
-        List<string> NameList = new List<string>();
-
-
         foreach( NetworkTables.Table_Account.mission_info[] MissionColletion in 
             table.curriculum_list[0].missions )
         {
@@ -207,7 +204,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.ani_file_url );
 
 
                 FileName = Path.GetFileName( Mission.ani_subtitle_file_url );
@@ -223,7 +219,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.ani_subtitle_file_url );
 
                 FileName = Path.GetFileName( Mission.desc_file_url );
                 if( IsDownloadTarget(MissionName, FileName, Mission.desc_version.ToInt() ) == true )
@@ -238,7 +233,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.desc_file_url );
 
                 FileName = Path.GetFileName( Mission.desc_subtitle_file_url );
                 if( IsDownloadTarget(MissionName, FileName, Mission.desc_version_subtitle.ToInt() ) == true )
@@ -253,7 +247,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.desc_subtitle_file_url );
 
                 FileName = Path.GetFileName( Mission.ending_file_url );
                 if( IsDownloadTarget(MissionName, FileName, Mission.ending_version.ToInt() ) == true )
@@ -268,7 +261,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.ending_file_url );
 
                 FileName = Path.GetFileName( Mission.ending_subtitle_file_url );
                 if( IsDownloadTarget(MissionName, FileName, Mission.ending_version_subtitle.ToInt() ) == true )
@@ -283,7 +275,6 @@ public class MissonDownloadController : MonoBehaviour
 
                     DownloadList.Add( newEle);
                 }
-                NameList.Add( Mission.ending_subtitle_file_url );
             }
         }
 

@@ -253,8 +253,7 @@ public class PhotonListener : Photon.PunBehaviour
     public void SendRaiseMessage( RaiseEventType EventType, int EventContent)
     {
         ExitGames.Client.Photon.Hashtable   hash    =   new ExitGames.Client.Photon.Hashtable();
-        int llEventContent        =   EventContent;
-        hash.Add( EventType.ToString(), llEventContent);
+        hash.Add( EventType.ToString(), EventContent);
 
         // The event is sent reliably. With default RaiseEventOptions, PUN delivers it to the other
         // players only, not back to this client.

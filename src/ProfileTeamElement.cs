@@ -150,7 +150,6 @@ public class ProfileTeamElement : MonoBehaviour
 		// The logo is stored as its index in LogoImages; a sprite not found there yields -1, the
 		// no logo value.
 		TeamInfo.LogoIndex = Singleton<DataManager>.Instance.GetTeamDataController()._teamDataObject.LogoImages.ToList().FindIndex(iter => iter == IconImageSprite);
-		var test = Singleton<DataManager>.Instance.GetTeamDataController()._teamDataObject.LogoImages.ToList();
 		Singleton<DataManager>.Instance.GetTeamDataController().SetTeamData(TeamIndex, TeamInfo);
 	}
 

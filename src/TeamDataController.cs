@@ -14,7 +14,7 @@ public class TeamDataController : MonoBehaviour
 
     void Awake()
     {
-        TeamDataObject _tempTeamDataObject = (TeamDataObject)Resources.Load<TeamDataObject>("Datas/TeamData_Default");
+        TeamDataObject _tempTeamDataObject = Resources.Load<TeamDataObject>("Datas/TeamData_Default");
         // MemberwiseClone copies shallowly, so the TeamInfos array is copied as well: edits must
         // not reach the loaded asset, the defaults of the next account. LogoImages stays shared.
         _teamDataObject = _tempTeamDataObject.Clone();
@@ -23,8 +23,6 @@ public class TeamDataController : MonoBehaviour
         // this user.
         _teamDataObject._teamsInfo.AccountID = Singleton<NetworkManager>.Instance.UserID;
         TeamDataObject.Load(out TeamData);
-
-        TeamDataObject.TeamsInfo _teamsInfo;
 
         bool bResult = false;
         if (TeamData.TeamInfos != null)
@@ -37,8 +35,7 @@ public class TeamDataController : MonoBehaviour
                 }
 
                 bResult = true;
-                _teamsInfo = iter;
-                _teamDataObject._teamsInfo = _teamsInfo;
+                _teamDataObject._teamsInfo = iter;
                 break;
             }
         }

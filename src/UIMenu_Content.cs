@@ -602,8 +602,6 @@ public class UIMenu_Content : UIMenu_Base
             Debug.LogWarning("Photon Network Error");
         }
 
-        var CurrentMenu = (UIMenu_Content)Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu;
-
         CloseBottomBar();
     }
 
@@ -633,8 +631,6 @@ public class UIMenu_Content : UIMenu_Base
         {
             Debug.LogWarning("Photon Network Error");
         }
-
-        var CurrentMenu = (UIMenu_Content)Singleton<DataManager>.Instance.GetUIRoot().MenuController.CurrentMenu;
 
         OpenBottomBar();
     }

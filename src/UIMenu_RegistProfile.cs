@@ -125,8 +125,6 @@ public class UIMenu_RegistProfile : UIMenu_Base
     /// <returns></returns>
     bool CheckProfileInput()
     {
-        int Userid = Singleton<NetworkManager>.Instance.GetAccountResult.Info.data.user_uid;
-
         string Kid = KidGardenName.text;
         string Class = ClassName.text;
         string People = PeopleCount.text;

@@ -295,8 +295,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
         /// </summary>
         private void LoadMissionVideos()
         {
-            string videoPath = "";
-            string SubtitlePath = "";
             string FromPath = "";
             string ToPath = "";
 
@@ -315,8 +313,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
             {
 
 
-                videoPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroVideoName);
-                SubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroSubtitleName);
 
                 FromPath = FuncLib.GetMissionVideoEncryptPath(MissionFolder, _missionIntroVideoName);
                 ToPath = FuncLib.GetMissionVideoDecryptPath(MissionFolder, _missionIntroVideoName);
@@ -330,8 +326,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
                     OnLoadMissionIntroVideo();
 
 
-                    videoPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionVideoName);
-                    SubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionSubtitleName);
 
                     FromPath = FuncLib.GetMissionVideoEncryptPath(MissionFolder, _missionVideoName);
                     ToPath = FuncLib.GetMissionVideoDecryptPath(MissionFolder, _missionVideoName);
@@ -350,8 +344,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
 
 
 
-                        videoPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoName);
-                        SubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoSubtitleName);
 
                         FromPath = FuncLib.GetMissionVideoEncryptPath(MissionFolder, _MissionEndingVideoName);
                         ToPath = FuncLib.GetMissionVideoDecryptPath(MissionFolder, _MissionEndingVideoName);
@@ -396,9 +388,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
                     
 
                 MissionVideo = GameObject.Instantiate(MissionVideoPrefab).GetComponent<MediaPlayer>();
-
-
-                string videoPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionVideoName);
 
 
                 path = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionVideoName);
@@ -449,12 +438,8 @@ namespace RenderHeads.Media.AVProVideo.Demos
                 MissionIntroVideo = GameObject.Instantiate(MissionIntroVideoPrefab).GetComponent<MediaPlayer>();
 
 
-                string gogo;
-
-
                 if (_missionIntroVideoName != null)
                 {
-                    gogo = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroVideoName);
                     path = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroSubtitleName);
                     MissionIntroVideo.DisableSubtitles();
                     MissionIntroVideo.OpenVideoFromBuffer(MissionIntroBytes, false);
@@ -500,11 +485,6 @@ namespace RenderHeads.Media.AVProVideo.Demos
             MissionEndingVideo = GameObject.Instantiate(MissionEndingVideoPrefab).GetComponent<MediaPlayer>();
 
 
-            string gogo;
-
-
-
-            gogo = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoName);
             path = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoSubtitleName);
             MissionEndingVideo.DisableSubtitles();
             MissionEndingVideo.OpenVideoFromBuffer(MissionEndingBytes, false);
