@@ -30,7 +30,7 @@ public class DataManager : Singleton<DataManager>
     /// Replaces any existing controller with a new prefab instance. Destroy takes effect at the end
     /// of the frame, so the old one is still present until then.
     /// </summary>
-    public VideoController MakeVideoControlelr()
+    public VideoController MakeVideoController()
     {
         if (_videoController != null)
         {
@@ -43,9 +43,9 @@ public class DataManager : Singleton<DataManager>
     }
 
     /// <summary>
-    /// Returns the controller made by MakeVideoControlelr, or otherwise any one found in the scene.
+    /// Returns the controller made by MakeVideoController, or otherwise any one found in the scene.
     /// </summary>
-    public VideoController GetVideoControlelr()
+    public VideoController GetVideoController()
     {
         if (_videoController == null)
         {

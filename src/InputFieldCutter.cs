@@ -14,7 +14,7 @@ public class InputFieldCutter : MonoBehaviour
 
 	private GameObject NewTextGameObject;
 
-	bool bFocudsed;
+	bool bFocused;
 
 	// Use this for initialization
 	void Start()
@@ -32,10 +32,10 @@ public class InputFieldCutter : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if(bFocudsed != _inputField.isFocused)
+		if(bFocused != _inputField.isFocused)
 		{
-			bFocudsed = _inputField.isFocused;
-			OnChangedFocusState(bFocudsed);
+			bFocused = _inputField.isFocused;
+			OnChangedFocusState(bFocused);
 		}
 	}
 

@@ -95,13 +95,13 @@ public class MainUiRoot_App : MonoBehaviour
 
 	public void UploadCurrentTeam()
 	{
-		ExitGames.Client.Photon.Hashtable playerCustomProperties = new ExitGames.Client.Photon.Hashtable()
+		ExitGames.Client.Photon.Hashtable roomCustomProperties = new ExitGames.Client.Photon.Hashtable()
 			{
 				{ RoomProperty.TargetTeamName.ToString(), CurrentTeamName }
 			};
 		// Setting the room property shares the chosen team with the teacher program as well as
 		// with this app.
-		PhotonNetwork.room.SetCustomProperties(playerCustomProperties);
+		PhotonNetwork.room.SetCustomProperties(roomCustomProperties);
 	}
 
 	public void OnRoomPropertyChanged()

@@ -38,10 +38,10 @@ public class MissionElement : MonoBehaviour
 		string descSubtitleName = Path.GetFileName(MyMission.desc_subtitle_file_url);
 		string endSubtitleName = Path.GetFileName(MyMission.ending_subtitle_file_url);
 
-		Singleton<DataManager>.Instance.GetVideoControlelr().InitMissionVideo(fileName + "/", descFileName, aniFileName, descSubtitleName, aniSubtitleName, endFileName, endSubtitleName);
+		Singleton<DataManager>.Instance.GetVideoController().InitMissionVideo(fileName + "/", descFileName, aniFileName, descSubtitleName, aniSubtitleName, endFileName, endSubtitleName);
 		// The handler is set after InitMissionVideo is called, so it would be missed if loading
 		// ever completed inside that call.
-		Singleton<DataManager>.Instance.GetVideoControlelr().OnComplateLoadMissionVideos_Event = () =>
+		Singleton<DataManager>.Instance.GetVideoController().OnComplateLoadMissionVideos_Event = () =>
 		{
 			Singleton<DataManager>.Instance.GetUIRoot().MenuController.SwitchMenu(UIMenuController.MenuIndex.Contents);
 		};

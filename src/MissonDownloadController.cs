@@ -115,10 +115,10 @@ public class MissonDownloadController : MonoBehaviour
     {
         bool bState = true;
 
-        foreach( NetworkTables.Table_Account.mission_info[] MissionColletion in 
+        foreach( NetworkTables.Table_Account.mission_info[] MissionCollection in 
             AccountTable.Info.data.curriculum_list[0].missions )
         {
-            foreach( NetworkTables.Table_Account.mission_info Mission in MissionColletion )
+            foreach( NetworkTables.Table_Account.mission_info Mission in MissionCollection )
             {
                 string MissionName = Mission.name;
                 string FileName = "";
@@ -183,10 +183,10 @@ public class MissonDownloadController : MonoBehaviour
 
         NetworkTables.Table_Account.user_info table = AccountTable.Info.data;
 
-        foreach( NetworkTables.Table_Account.mission_info[] MissionColletion in 
+        foreach( NetworkTables.Table_Account.mission_info[] MissionCollection in 
             table.curriculum_list[0].missions )
         {
-            foreach( NetworkTables.Table_Account.mission_info Mission in MissionColletion )
+            foreach( NetworkTables.Table_Account.mission_info Mission in MissionCollection )
             {
                 string MissionName = Mission.name;
                 string FileName = "";

@@ -62,7 +62,7 @@ public class NetworkManager : Singleton<NetworkManager>
 		UserPassword = Password;
 	}
 
-	public void RequestAcccount(string id, string password, Action<NetworkTables.Table_Account> EndCallback)
+	public void RequestAccount(string id, string password, Action<NetworkTables.Table_Account> EndCallback)
 	{
 		var URL = NetworkRequestData._accountInfo.URL;
 		WWWForm form = new WWWForm();

@@ -33,9 +33,9 @@ public class PhotonController : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        string llSelectNum          = Singleton<BuildManager>.Instance.opt.photonRoomNameKey;
+        string roomNameKey          = Singleton<BuildManager>.Instance.opt.photonRoomNameKey;
         // Clients using the same user and key meet in the same room.
-        RoomName                    = string.Format( "{0}_{1}", Singleton<NetworkManager>.Instance.UserID, llSelectNum);
+        RoomName                    = string.Format( "{0}_{1}", Singleton<NetworkManager>.Instance.UserID, roomNameKey);
         ConnectPhoton();
     }
 

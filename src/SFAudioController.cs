@@ -20,12 +20,12 @@ public class SFAudioController : MonoBehaviour
         AudioPlayer.volume = Volume;
         AudioPlayer.Play();
 
-        // The string must match DestryAudio by name. The object destroys itself once the clip's
+        // The string must match DestroyAudio by name. The object destroys itself once the clip's
         // length in seconds has passed.
-        Invoke("DestryAudio", Clip.length);
+        Invoke("DestroyAudio", Clip.length);
     }
 
-    void DestryAudio()
+    void DestroyAudio()
     {
         Destroy(gameObject);
     }

@@ -64,10 +64,10 @@ public class ScoreBox : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
     /// <summary>
     /// 스코어 박스 초기화
     /// </summary>
-    public void Initalize(Sprite Imgae)
+    public void Initalize(Sprite ScoreImage)
     {
         Scores.ToList().ForEach(iter => {
-            iter.GetComponent<Image>().sprite = Imgae;
+            iter.GetComponent<Image>().sprite = ScoreImage;
         });
         Initalize();
     }

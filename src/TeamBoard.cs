@@ -60,14 +60,14 @@ public class TeamBoard : MonoBehaviour
             Scores[i].OnChangedScore_Event -= OnChangeScore;
             Scores[i].OnChangedScore_Event += OnChangeScore;
         }
-        UpdateScoreReuslt();
+        UpdateScoreResult();
     }
 
     void OnChangeScore(int NewScore)
     {
-        UpdateScoreReuslt();
+        UpdateScoreResult();
     }
-    void UpdateScoreReuslt()
+    void UpdateScoreResult()
     {
         /// 점수 갱신
         ScoreCount = 0;

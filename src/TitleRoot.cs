@@ -42,7 +42,7 @@ public class TitleRoot : MonoBehaviour
     int MaxDownloadCount = 0;
     int CurrentDownloadCount = 0;
 
-    public enum SubttileType
+    public enum SubtitleType
     {
         None,
         FaildAccount,
@@ -50,7 +50,7 @@ public class TitleRoot : MonoBehaviour
         DonwloadMission,
         FaildMac
     }
-    SubttileType subtitleType;
+    SubtitleType subtitleType;
 
     public enum LogoType
     {
@@ -124,7 +124,7 @@ public class TitleRoot : MonoBehaviour
         bWaiting = true;
         ID = accountData.ID;
         Password = accountData.Password;
-        Singleton<NetworkManager>.Instance.RequestAcccount(ID, Password, OnFinishLoginProgress);
+        Singleton<NetworkManager>.Instance.RequestAccount(ID, Password, OnFinishLoginProgress);
     }
 
 
@@ -134,13 +134,13 @@ public class TitleRoot : MonoBehaviour
         LogoImage.SetNativeSize();
     }
 
-    public void SwitchSubtitleText(SubttileType NewType = SubttileType.None)
+    public void SwitchSubtitleText(SubtitleType NewType = SubtitleType.None)
     {
         subtitleType = NewType;
         string text = "";
         switch (subtitleType)
         {
-            case SubttileType.DonwloadMission:
+            case SubtitleType.DonwloadMission:
                 string downloadStatusText = CurrentDownloadCount.ToString() + "/" + MaxDownloadCount.ToString();
                 text = string.Format(UsingSubtitleTexts[((int)subtitleType)], downloadStatusText);
                 break;
@@ -199,7 +199,7 @@ public class TitleRoot : MonoBehaviour
 
         ID = UserNameText.text;
         Password = PasswordText.text;
-        Singleton<NetworkManager>.Instance.RequestAcccount(UserNameText.text, PasswordText.text, OnFinishLoginProgress);
+        Singleton<NetworkManager>.Instance.RequestAccount(UserNameText.text, PasswordText.text, OnFinishLoginProgress);
     }
 
     private void OnFinishLoginProgress(NetworkTables.Table_Account AccountInfo)
@@ -207,7 +207,7 @@ public class TitleRoot : MonoBehaviour
         if (AccountInfo.Info == null || AccountInfo.Info.error)
         {
             Subtitle.transform.DOScale(1.05f, 0.1f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.InSine);
-            SwitchSubtitleText(SubttileType.FaildAccount);
+            SwitchSubtitleText(SubtitleType.FaildAccount);
 
             //대기 종료
             bWaiting = false;
@@ -225,7 +225,7 @@ public class TitleRoot : MonoBehaviour
                 {
                     //실패 알림
                     Subtitle.transform.DOScale(1.05f, 0.1f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.InSine);
-                    SwitchSubtitleText(SubttileType.FaildMac);
+                    SwitchSubtitleText(SubtitleType.FaildMac);
                     //대기 종료
                     bWaiting = false;
                     return;
@@ -260,7 +260,7 @@ public class TitleRoot : MonoBehaviour
                 MaxDownloadCount = 0;
 
                 Singleton<NetworkManager>.Instance.MissionDownloadController.ProcessMyMissionList(AccountInfo, out MaxDownloadCount, OnUpdateDownloadVideo, OnComplateDownload);
-                SwitchSubtitleText(SubttileType.DonwloadMission);
+                SwitchSubtitleText(SubtitleType.DonwloadMission);
             }
         }
     }
@@ -268,7 +268,7 @@ public class TitleRoot : MonoBehaviour
     void OnUpdateDownloadVideo(int count)
     {
         CurrentDownloadCount = count;
-        SwitchSubtitleText(SubttileType.DonwloadMission);
+        SwitchSubtitleText(SubtitleType.DonwloadMission);
     }
 
     void OnComplateDownload()
@@ -286,14 +286,14 @@ public class TitleRoot : MonoBehaviour
     }
 
     /* 플래시 효과 */
-    public void PlayFlash(bool bHide, float Duration, Action EndCalblack)
+    public void PlayFlash(bool bHide, float Duration, Action EndCallback)
     {
         if (bHide)
         {
             FlashImage.DOFade(0f, Duration).onComplete = () =>
             {
                 FlashImage.gameObject.SetActive(false);
-                EndCalblack?.Invoke();
+                EndCallback?.Invoke();
             };
         }
         else
@@ -301,7 +301,7 @@ public class TitleRoot : MonoBehaviour
             FlashImage.gameObject.SetActive(true);
             FlashImage.DOFade(1f, Duration).onComplete = () =>
             {
-                EndCalblack?.Invoke();
+                EndCallback?.Invoke();
             };
         }
     }

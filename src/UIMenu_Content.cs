@@ -212,14 +212,14 @@ public class UIMenu_Content : UIMenu_Base
         var ContentFolder = CurrentMission.name;
 
         var AniVideo = Path.GetFileName(CurrentMission.ani_file_url);
-        var DeskVideo = Path.GetFileName(CurrentMission.desc_file_url);
+        var DescVideo = Path.GetFileName(CurrentMission.desc_file_url);
         var EndVideo = Path.GetFileName(CurrentMission.ending_file_url);
 
         var AniSubtitle = Path.GetFileName(CurrentMission.ani_subtitle_file_url);
-        var DeskSubtitle = Path.GetFileName(CurrentMission.desc_subtitle_file_url);
+        var DescSubtitle = Path.GetFileName(CurrentMission.desc_subtitle_file_url);
         var EndSubtitle = Path.GetFileName(CurrentMission.ending_subtitle_file_url);
 
-        _videoController.InitMissionVideo(ContentFolder + "/", DeskVideo, AniVideo, DeskSubtitle, AniSubtitle, 
+        _videoController.InitMissionVideo(ContentFolder + "/", DescVideo, AniVideo, DescSubtitle, AniSubtitle, 
             EndVideo, EndSubtitle);
     }
 

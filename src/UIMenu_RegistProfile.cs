@@ -214,8 +214,8 @@ public class UIMenu_RegistProfile : UIMenu_Base
 
         // The callback's bool is the reply's error flag: the menu changes only once the profile
         // is saved, and stays for another try when the update failed.
-        Singleton<NetworkManager>.Instance.RequestUpdateProfile(Userid.ToString(), Kid, Class, People,(bool EmdCallback) => {
-            if (EmdCallback == false)
+        Singleton<NetworkManager>.Instance.RequestUpdateProfile(Userid.ToString(), Kid, Class, People,(bool bError) => {
+            if (bError == false)
             {
                 Singleton<DataManager>.Instance.GetUIRoot().MenuController.SwitchMenu(UIMenuController.MenuIndex.SelectContents);
             }

@@ -99,8 +99,8 @@ public class UIMenu_SelectContents : UIMenu_Base
         // 신규 리스트 갱신
         for (int i = 0; i < missions.Length; i++)
         {
-            GameObject MisisonElement = GameObject.Instantiate(MissionListElement, MissionListRoot.transform);
-            MissionElement Elem = MisisonElement.GetComponent<MissionElement>();
+            GameObject NewElement = GameObject.Instantiate(MissionListElement, MissionListRoot.transform);
+            MissionElement Elem = NewElement.GetComponent<MissionElement>();
             Elem.Initalize(missions[i], i);
 
         }

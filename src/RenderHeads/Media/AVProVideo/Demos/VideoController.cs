@@ -558,7 +558,7 @@ namespace RenderHeads.Media.AVProVideo.Demos
 
             string currentPath = "";
             _currentSubtitlePath = "";
-            bool isAudertising = false;
+            bool isDefaultVideo = false;
 
             // Always the normal folder; SubscriptionVideoFolder is never chosen here.
             TargetDefaultVideoFolder = NormalVideoFolder;
@@ -569,21 +569,21 @@ namespace RenderHeads.Media.AVProVideo.Demos
                     {
                         currentPath = Path.Combine(TargetDefaultVideoFolder, _openingVideoName);
                         _currentSubtitlePath = Path.Combine(TargetDefaultVideoFolder, _openingSubtitleName);
-                        isAudertising = true;
+                        isDefaultVideo = true;
                     }
                     break;
                 case VideoProgress.MissionIntro:
                     {
                         currentPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroVideoName);
                         _currentSubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionIntroSubtitleName);
-                        isAudertising = false;
+                        isDefaultVideo = false;
                     }
                     break;
                 case VideoProgress.Mission:
                     {
                         currentPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionVideoName);
                         _currentSubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _missionSubtitleName);
-                        isAudertising = false;
+                        isDefaultVideo = false;
                     }
                     break;
                 case VideoProgress.Discussion:
@@ -605,28 +605,28 @@ namespace RenderHeads.Media.AVProVideo.Demos
                         }
                         currentPath = Path.Combine(TargetDefaultVideoFolder, discussionVideoNames);
                         _currentSubtitlePath = Path.Combine(TargetDefaultVideoFolder, discussionSubtitleNames);
-                        isAudertising = true;
+                        isDefaultVideo = true;
                     }
                     break;
                 case VideoProgress.MissionEnding:
                     {
                         currentPath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoName);
                         _currentSubtitlePath = Path.Combine(Path.Combine(VideoFolder, MissionFolder), _MissionEndingVideoSubtitleName);
-                        isAudertising = false;
+                        isDefaultVideo = false;
                     }
                     break;
                 case VideoProgress.Ending:
                     {
                         currentPath = Path.Combine(TargetDefaultVideoFolder, _endingVideoName);
                         _currentSubtitlePath = Path.Combine(TargetDefaultVideoFolder, _endingSubtitleName);
-                        isAudertising = true;
+                        isDefaultVideo = true;
                     }
                     break;
             }
 
             // True for default clips opened from files; false for mission clips already opened
             // from memory.
-            if (isAudertising)
+            if (isDefaultVideo)
             {
                 _currentPlayer.m_VideoPath = currentPath;
                 // An empty path closes the player instead of trying to open it.
