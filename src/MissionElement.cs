@@ -29,7 +29,7 @@ public class MissionElement : MonoBehaviour
 
 		// The mission name becomes the folder of its files, and only the file name part of each
 		// URL is kept.
-		string fileName = MyMission.name;
+		string missionName = MyMission.name;
 		string descFileName = Path.GetFileName(MyMission.desc_file_url);
 		string aniFileName = Path.GetFileName(MyMission.ani_file_url);
 		string endFileName = Path.GetFileName(MyMission.ending_file_url);
@@ -38,7 +38,7 @@ public class MissionElement : MonoBehaviour
 		string descSubtitleName = Path.GetFileName(MyMission.desc_subtitle_file_url);
 		string endSubtitleName = Path.GetFileName(MyMission.ending_subtitle_file_url);
 
-		Singleton<DataManager>.Instance.GetVideoController().InitMissionVideo(fileName + "/", descFileName, aniFileName, descSubtitleName, aniSubtitleName, endFileName, endSubtitleName);
+		Singleton<DataManager>.Instance.GetVideoController().InitMissionVideo(missionName + "/", descFileName, aniFileName, descSubtitleName, aniSubtitleName, endFileName, endSubtitleName);
 		// The handler is set after InitMissionVideo is called, so it would be missed if loading
 		// ever completed inside that call.
 		Singleton<DataManager>.Instance.GetVideoController().OnComplateLoadMissionVideos_Event = () =>

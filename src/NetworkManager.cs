@@ -112,12 +112,12 @@ public class NetworkManager : Singleton<NetworkManager>
 		WWWForm form = new WWWForm();
 		// The server counts steps from 1 while MissionProgress starts at 0, so the first stage is
 		// sent as step 1.
-		int Num = (int)Progress + 1;
+		int Step = (int)Progress + 1;
 		// Minutes and seconds are not zero-padded and hours count as minutes, so 1h 2m 5s is sent
 		// as "62:5".
 		string Time = (int)time.TotalMinutes + ":" + time.Seconds;
 		form.AddField("user_uid", user_uid);
-		form.AddField("step", Num.ToString());
+		form.AddField("step", Step.ToString());
 		form.AddField("time", Time);
 		StartCoroutine(Post(URL, form, (string HandlerText) =>
 		{
@@ -131,10 +131,10 @@ public class NetworkManager : Singleton<NetworkManager>
 	{
 		var URL = NetworkRequestData._playLog.Request.URL;
 		WWWForm form = new WWWForm();
-		int Num = (int)Progress + 1;
+		int Step = (int)Progress + 1;
 		string Time = (int)time.TotalMinutes + ":" + time.Seconds;
 		form.AddField("log_uid", log_uid);
-		form.AddField("step", Num.ToString());
+		form.AddField("step", Step.ToString());
 		form.AddField("time", Time);
 		StartCoroutine(Post(URL, form, (string HandlerText) =>
 		{

@@ -122,13 +122,13 @@ public class UIMenu_Content : UIMenu_Base
         var TeamNames = new List<string>();
         Singleton<DataManager>.Instance.GetTeamDataController().GetCurrentActiveTeams().ForEach((iter) => { TeamNames.Add(iter.TeamName); });
 
-        // MissionProgress is published as 0, which matches (int)OpeningVideo set just above.
+        // The opening stage set just above is published as the mission progress.
         var Arghash = new Hashtable
         {
             { RoomProperty.TeamNames.ToString(), TeamNames.ToArray() },
             { RoomProperty.TargetTeamName.ToString(), TeamNames[0] },
             { RoomProperty.IsPlayingVideo.ToString(), PlayToggle.isOn },
-            { RoomProperty.MissionProgress.ToString(), 0 },
+            { RoomProperty.MissionProgress.ToString(), (int)MissionProgress.OpeningVideo },
         };
 
         try
@@ -343,14 +343,7 @@ public class UIMenu_Content : UIMenu_Base
 
         try
         {
-            try
-            {
-                PhotonNetwork.room.SetCustomProperties(hash);
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("Photon Network Error");
-            }
+            PhotonNetwork.room.SetCustomProperties(hash);
         }
         catch (Exception e)
         {
