@@ -9,13 +9,13 @@ using RenderHeads.Media.AVProVideo.Demos;
 using UnityEngine;
 
 /// <summary>
-/// Shared helpers: work queued for the main thread, the saved login, this machine's address and the
+/// Shared helpers: work queued for a later frame, the saved login, this machine's address and the
 /// encryption of the mission videos.
 /// </summary>
 public class FuncLib : Singleton<FuncLib>
 {
     /// <summary>
-    /// Actions queued from anywhere; each runs once, on the main thread, in a later frame.
+    /// Actions queued by the scripts; each runs once, in a later frame.
     /// </summary>
     public List<Action> Events = new List<Action>();
 
@@ -24,12 +24,8 @@ public class FuncLib : Singleton<FuncLib>
 
     void Update()
     {
-        List<Action> queued;
-        lock (Events)
-        {
-            queued = Events.ToList();
-            Events.Clear();
-        }
+        List<Action> queued = Events.ToList();
+        Events.Clear();
 
         foreach (Action iter in queued)
         {
